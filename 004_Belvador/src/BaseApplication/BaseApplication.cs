@@ -153,4 +153,14 @@ public enum eWIFI_SecurityMode
     WEP = 1,
     WPA = 2,
 }
+/// <summary>
+/// The supply and measuring mode of the high resolution 20 mA sensor, stored in Calibration3.
+/// </summary>
+public enum eAmpsPower
+{
+    LowVoltage_3_6V_MeasureELO = 1,
+    HighVoltage_10_30V_MeasureELO = 2,
+    LowVoltage_3_6V_Internal4_20_mA = 3,
+    HighVoltage_10_30V_Internal4_20_mA = 4,
+}
 }
