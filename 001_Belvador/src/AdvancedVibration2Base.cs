@@ -631,10 +631,8 @@ namespace Belvador
 		/// </summary>
 		public static void SetMinFrequency(BaseApplication.ISensor sens, double value)
 		{
-			uint newValue= ((uint)sens.Calibration3 & 0xFFFF0000);
-			// The 16-bit cast here clears bits 8-15 as well, so the max frequency has to be set
-			// after the min frequency, as SensorEdit does.
-			sens.Calibration3 = newValue | ((ushort)value);
+			uint newValue= ((uint)sens.Calibration3 & 0xFFFFFF00);
+			sens.Calibration3 = newValue | ((byte)value);
 		}
 		public static double GetMinFrequency(BaseApplication.ISensor sens)
 		{

@@ -130,9 +130,7 @@ namespace Belvador
 			var generalConfig = false;
 			var generalConfig2 = false;
 			var profileConfig = false;
-			// This starts as true, so every edit marks profile config 2 dirty even when no
-			// calibration field was given.
-			var profile2Config = true;
+			var profile2Config = false;
 			#region 1.3.0
 			if (heartBeat != null)
 			{
@@ -256,7 +254,7 @@ namespace Belvador
 				// accepted.
 				var g = Convert.ToInt64((double?)offset * ResistiveBridgeMeterBase.ConversionFactor);
 				sens.Calibration4 = g;
-				sens.ProfileConfig2Dirty = true;
+				profile2Config = true;
 			}
 			if (failedTransmissionsBeforeLinkMode != null)
 			{

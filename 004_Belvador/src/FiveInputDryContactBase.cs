@@ -55,7 +55,7 @@ namespace Belvador
             Dictionary<String, Object> values = _ApplicationBase.GetDefaults(version, platform);
 
             //Override defaults
-            values["Hysteresis"] = Convert.ToInt32((0));
+            values["DefaultHysteresis"] = Convert.ToInt32((0));
             values["DefaultMinimumThreshold"] = Convert.ToInt32((0));
             values["DefaultMaximumThreshold"] = Convert.ToInt32((0));
             values["DefaultCalibration1"] = Convert.ToInt32((0));

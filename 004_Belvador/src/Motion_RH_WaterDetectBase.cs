@@ -34,7 +34,7 @@ namespace Belvador
         }
 
         /// <summary>
-        /// The state argument is not read, and rawData must hold at least 5 bytes or the reads
+        /// The state argument is not read, and rawData must hold at least 6 bytes or the reads
         /// throw.
         /// </summary>
         public static Motion_RH_WaterDetectBase Create(Int32 state, Byte[] rawData)
@@ -47,9 +47,8 @@ namespace Belvador
             motion_RH_WaterDetect.Temperature = Convert.ToDouble(BitConverter.ToInt16(rawData, 1)) / 100;
             // Humidity is read from bytes 3-4 in hundredths, so raw 4550 gives 45.5.
             motion_RH_WaterDetect.Hum = Convert.ToDouble(BitConverter.ToInt16(rawData, 3)) / 100;
-            // Byte 4 is also the high byte of the humidity value, so Present is true whenever that
-            // byte is non-zero.
-            motion_RH_WaterDetect.Present = Convert.ToBoolean(rawData[4]);
+            // The presence flag is the byte after the humidity.
+            motion_RH_WaterDetect.Present = Convert.ToBoolean(rawData[5]);
             return motion_RH_WaterDetect;
         }
 
@@ -236,15 +235,14 @@ namespace Belvador
 
             if (maximumThresholdHumidity != null)
             {
-                // Humidity maximum is clamped to -50..150 before the minimum check, unlike the
-                // 0..100 range used for the minimum.
+                // Humidity maximum is clamped to 0..100, like the minimum, before the minimum check.
                 Double minThreshRH = Motion_RH_WaterDetectBase.GetHumidityMinThresh(sens);
 
-                if (maximumThresholdHumidity < -50)
-                    maximumThresholdHumidity = -50;
+                if (maximumThresholdHumidity < 0)
+                    maximumThresholdHumidity = 0;
 
-                if (maximumThresholdHumidity > 150)
-                    maximumThresholdHumidity = 150;
+                if (maximumThresholdHumidity > 100)
+                    maximumThresholdHumidity = 100;
 
                 if (maximumThresholdHumidity < minThreshRH)
                     maximumThresholdHumidity = minThreshRH;
