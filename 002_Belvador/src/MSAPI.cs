@@ -393,8 +393,8 @@ namespace Belvador
                 case CMD_APPCMD_REQUEST:
                     s += "Application Command Request (Device: " + (BitConverter.ToUInt32(frame, CommandIndex + 1)).ToString();
                     s += " Type: " + frame[CommandIndex + 5].ToString() + ")";
-                    if (DataLength > 6)
-                        s += " Data: " + HexPrint(CommandIndex + 6, CommandIndex + 6 + (DataLength - 6));
+                    if (DataLength > 5)
+                        s += " Data: " + HexPrint(CommandIndex + 6, CommandIndex + 6 + (DataLength - 5));
                     break;
 
                 case CMD_SENSORFIRMWAREUPDATE_REQUEST:
@@ -612,7 +612,7 @@ namespace Belvador
                         }
                         catch (Exception ex)
                         {
-                            s += string.Format("\r\nError Reporting Sector Written - SID:{0} Sector:{1}", BitConverter.ToUInt32(frame, CommandIndex + 1).ToString(), frame[CommandIndex + 5].ToString());
+                            s += string.Format("\r\nError Reporting Sector Written - SID:{0} Sector:{1}", BitConverter.ToUInt32(frame, CommandIndex + 1).ToString(), sectorWr.ToString());
                             RendaDex.WriteExceptionToLog(this, ex);
                         }
                     }
