@@ -270,16 +270,19 @@ namespace Belvador
             switch (Command)
             {
                 case CMD_READ_DATASECTOR_RESPONSE:
+                case CMD_READ_DATASECTOR_RESPONSE_CONNECTABLE:
                 if (cmdmsg.Command == CMD_READ_DATASECTOR_REQUEST)
                         return true;
                     else
                         return false;
                 case CMD_WRITE_DATASECTOR_RESPONSE:
-                    if (cmdmsg.Command == CMD_WRITE_DATASECTOR_REQUEST)
+                case CMD_WRITE_DATASECTOR_RESPONSE_CONNECTABLE:
+                    if (cmdmsg.Command == CMD_WRITE_DATASECTOR_REQUEST || cmdmsg.Command == CMD_WRITE_DATASECTOR_REQUEST_CONNECTABLE)
                         return true;
                     else
                         return false;
                 case CMD_APPCMD_RESPONSE:
+                case CMD_APPCMD_RESPONSE_CONNECTABLE:
                     if (cmdmsg.Command == CMD_APPCMD_REQUEST)
                         return true;
                     else
@@ -801,7 +804,11 @@ namespace Belvador
                     {
                         OnProcessData(DM_SensorID, DM_Voltage, DM_RssiInbound, DM_RssiOutbound, DM_State, this.APNID, this.DM_RawData, this.DM_MessageDate, this.DM_AuthCred, this.DM_AuthMsg);
                     }
-                    catch { }
+                    catch (Exception ex)
+                    {
+                        s += string.Format("\r\nError Reporting Sensor Data - SID:{0}", DM_SensorID);
+                        RendaDex.WriteExceptionToLog(this, ex);
+                    }
                     break;
 
                 case CMD_DATA_GATEWAY_GNSS:
@@ -811,7 +818,11 @@ namespace Belvador
                     {
                         OnProcessGPSData(this.APNID, this.GPS_State, this.GPS_RawData, this.GPS_MessageDate);
                     }
-                    catch { }
+                    catch (Exception ex)
+                    {
+                        s += string.Format("\r\nError Reporting GPS Data - APNID:{0}", this.APNID);
+                        RendaDex.WriteExceptionToLog(this, ex);
+                    }
 
                     break;
 

@@ -117,6 +117,13 @@ namespace Belvador.Tests
             Assert.False(Rx(0, B(0x75), U32(Sid)).isAck2Command(readRequest));
             Assert.False(Rx(0, B(0x25), U32(Sid)).isAck2Command(readRequest));
 
+            // The connectable responses acknowledge the same requests.
+            Assert.True(Rx(0, B(0x83), U32(Sid), U32(Cable)).isAck2Command(readRequest));
+            Assert.True(Rx(0, B(0x85), U32(Sid), U32(Cable)).isAck2Command(writeRequest));
+            Assert.True(Rx(0, B(0x85), U32(Sid), U32(Cable)).isAck2Command(Rx(0, B(0x84), U32(Sid), U32(Cable), B(1))));
+            Assert.True(Rx(0, B(0x87), U32(Sid), U32(Cable)).isAck2Command(appRequest));
+            Assert.False(Rx(0, B(0x87), U32(Sid), U32(Cable)).isAck2Command(readRequest));
+
             var handled = Rx(0, B(0x25), U32(Sid), U16(18), B(2));
             Assert.True(handled.isQueuedNotificationResponse());
             Assert.False(handled.isUndelivered());
@@ -469,10 +476,10 @@ namespace Belvador.Tests
                     Assert.EndsWith("\r\nError Reporting " + frame.Key, msapi.RX_SHandler());
                 }
 
-                // A failing data handler is passed over without a line.
+                // A failing data handler adds its line too.
                 var data = Rx(0, B(0x55), U32(Sid), B(0xC4, 0xBA, 150), U16(18), B(2, 1));
                 data.ProcessData += (s, e) => { throw new InvalidOperationException("data handler failed"); };
-                Assert.DoesNotContain("Error Reporting", data.RX_SHandler());
+                Assert.EndsWith("\r\nError Reporting Sensor Data - SID:16909060", data.RX_SHandler());
             }
             finally
             {
@@ -482,7 +489,7 @@ namespace Belvador.Tests
             string log = recorder.Text.ToString();
             Assert.Equal(frames.Count, log.Split(new[] { "System.InvalidOperationException: handler failed" }, StringSplitOptions.None).Length - 1);
             Assert.Contains("Belvador.MSAPI", log);
-            Assert.DoesNotContain("data handler failed", log);
+            Assert.Contains("data handler failed", log);
         }
     }
 }
