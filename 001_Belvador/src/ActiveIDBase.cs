@@ -118,8 +118,8 @@ namespace Belvador
             }
 
             // Only the general-config flags are set; profile flags are left as they were.
-            sens.GeneralConfigDirty = updateConfig1;
-            sens.GeneralConfig2Dirty = updateConfig2;
+            sens.GeneralConfigDirty |= updateConfig1;
+            sens.GeneralConfig2Dirty |= updateConfig2;
         }
     }
 }

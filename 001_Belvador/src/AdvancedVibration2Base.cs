@@ -280,7 +280,7 @@ namespace Belvador
 					VibrationHysteresis = 0;
 
 				if (VibrationHysteresis > 43200)
-					VibrationHysteresis = 65535;
+					VibrationHysteresis = 43200;
 
 				SetVibrationHysteresis(sens,Convert.ToInt32(VibrationHysteresis));
 				profileDirty = true;
@@ -446,12 +446,11 @@ namespace Belvador
 				general2Dirty = true;
 			}
 
-			// All four flags are assigned every time, so a call clears any dirty flag set earlier
-			// for a block it did not touch.
-			sens.GeneralConfigDirty = generalDirty;
-			sens.GeneralConfig2Dirty = general2Dirty;
-			sens.ProfileConfigDirty = profileDirty;
-			sens.ProfileConfig2Dirty = profile2Dirty;
+			// The flags are ORed, so a block left dirty by an earlier edit stays dirty.
+			sens.GeneralConfigDirty |= generalDirty;
+			sens.GeneralConfig2Dirty |= general2Dirty;
+			sens.ProfileConfigDirty |= profileDirty;
+			sens.ProfileConfig2Dirty |= profile2Dirty;
 		}
 
 		public static int GetDataMode(byte firstByte)

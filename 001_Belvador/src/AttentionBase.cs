@@ -128,6 +128,7 @@ namespace Belvador
 
             // Long 2
             //  Value   Bit     Setting
+            //  0-255   0-7     Message scroll speed
             //  256     8       Scrolling display alarm
             //  512     9       Buzzer alarm
             //  1024    10      LED alarm
@@ -135,8 +136,9 @@ namespace Belvador
             long s;
 
             // The flags are rebuilt on every call from the non-nullable booleans, so
-            // ProfileConfig2 is always marked dirty.
-            s = 0;
+            // ProfileConfig2 is always marked dirty; the other bits keep their stored values.
+            s = sens.Calibration2 & ~0xF00L;
+            if (messageScrollSpeed != null) s = (s & ~0xFFL) + (messageScrollSpeed.Value & 0xFF);
             if (enableBackLight == true) s = s + 2048;
             if (enableLEDAlarm == true) s = s + 1024;
             if (enableBuzzerAlarm == true) s = s + 512;
@@ -185,10 +187,10 @@ namespace Belvador
                 updateConfig2 = true;
             }
 
-            sens.GeneralConfigDirty = updateConfig1;
-            sens.GeneralConfig2Dirty = updateConfig2;
-            sens.ProfileConfigDirty = updateProfile1;
-            sens.ProfileConfig2Dirty = updateProfile2;
+            sens.GeneralConfigDirty |= updateConfig1;
+            sens.GeneralConfig2Dirty |= updateConfig2;
+            sens.ProfileConfigDirty |= updateProfile1;
+            sens.ProfileConfig2Dirty |= updateProfile2;
         }
 
 
@@ -273,8 +275,8 @@ namespace Belvador
                 textMessage[6] = Convert.ToByte(queID);
 
                 // This assumes one byte per character. Non-ASCII characters were already blanked
-                // except 167 and 248, which ASCII encoding turns into '?'.
-                Array.Copy(Encoding.ASCII.GetBytes(lines[i]), 0, textMessage, 7, lines[i].Length);
+                // except 167 and 248, which Latin-1 keeps as those bytes.
+                Array.Copy(Encoding.GetEncoding(28591).GetBytes(lines[i]), 0, textMessage, 7, lines[i].Length);
 
                 // Lines are at most 22 characters, so this is never negative; bytes after the text
                 // are padded with 162.

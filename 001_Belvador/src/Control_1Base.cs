@@ -120,9 +120,8 @@ namespace Belvador
 			// before comparing. Integer division applies, so 90 s counts as 1 minute.
 			if (sens.ReportInterval < (sens.Hysteresis / 60))
 			{
-				// Here the minute value is stored directly into a seconds field; for example, a
-				// 0.5-minute heartbeat truncates to 0.
-				sens.Hysteresis = (long)sens.ReportInterval;
+				// The poll takes the heartbeat, converted from minutes to seconds.
+				sens.Hysteresis = Convert.ToInt64(sens.ReportInterval * 60);
 				sens.ProfileConfigDirty = sendSensorUpdate;
 			}
 			// The active-state interval always tracks the report interval on this device.
@@ -138,7 +137,7 @@ namespace Belvador
 
             if (sens.ReportInterval < (sens.Hysteresis / 60))
             {
-                sens.Hysteresis = (long)sens.ReportInterval;
+                sens.Hysteresis = Convert.ToInt64(sens.ReportInterval * 60);
                 sens.ProfileConfigDirty = sendSensorUpdate;
             }
 
@@ -178,9 +177,9 @@ namespace Belvador
             // Poll rate is in minutes and hysteresis in seconds; 2.5 minutes becomes 150.
             sens.Hysteresis = (long)(pollrate * 60);
 
-            // The poll is capped so it never exceeds the heartbeat, compared in whole minutes.
-            if ((sens.ReportInterval / 60) < (sens.Hysteresis / 60))
-                sens.Hysteresis = (long)sens.ReportInterval;
+            // The poll is capped so it never exceeds the heartbeat, both compared in minutes.
+            if (sens.ReportInterval < (sens.Hysteresis / 60))
+                sens.Hysteresis = Convert.ToInt64(sens.ReportInterval * 60);
 
             sens.ProfileConfigDirty = sendSensorUpdate;
         }
@@ -292,12 +291,11 @@ namespace Belvador
                 updateConfig2 = true;
             }
 
-            // Every flag is overwritten, so a call that changes nothing also clears any pending
-            // dirty flags.
-            sens.GeneralConfigDirty = updateConfig1;
-            sens.GeneralConfig2Dirty = updateConfig2;
-            sens.ProfileConfigDirty = updateProfile1;
-            sens.ProfileConfig2Dirty = updateProfile2;
+            // The flags are ORed, so a pending change from an earlier edit stays marked.
+            sens.GeneralConfigDirty |= updateConfig1;
+            sens.GeneralConfig2Dirty |= updateConfig2;
+            sens.ProfileConfigDirty |= updateProfile1;
+            sens.ProfileConfig2Dirty |= updateProfile2;
         }
     }
 }

@@ -146,8 +146,7 @@ namespace Belvador
 
         /// <summary>
         /// Each argument is optional. A null leaves that setting and its dirty flag untouched.
-        /// Every dirty flag is then assigned, so flags set before this call are cleared when their
-        /// setting is not passed.
+        /// The dirty flags are then ORed, so flags set before this call stay set.
         /// </summary>
         public static new void SensorEdit(ISensor sens, double? heartBeat, double? awareStateHeartBeat, int? assessmentsPerHeartBeat, double? minimumThreshold, double? maximumThreshold, double? awareStateBuffer, int? stabilizationDelay, int? failedTransmissionsBeforeLinkMode)
         {
@@ -267,10 +266,10 @@ namespace Belvador
                 generalConfig2Dirty = true;
             }
 
-            sens.GeneralConfigDirty = generalConfigDirty;
-            sens.GeneralConfig2Dirty = generalConfig2Dirty;
-            sens.ProfileConfigDirty = profileConfigDirty;
-            sens.ProfileConfig2Dirty = profileConfig2Dirty;
+            sens.GeneralConfigDirty |= generalConfigDirty;
+            sens.GeneralConfig2Dirty |= generalConfig2Dirty;
+            sens.ProfileConfigDirty |= profileConfigDirty;
+            sens.ProfileConfig2Dirty |= profileConfig2Dirty;
         }
 
         public static int GetStabilizationDelay(ISensor sensor)

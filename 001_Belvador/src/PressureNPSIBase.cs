@@ -131,8 +131,7 @@ namespace Belvador
 		/// <summary>
 		/// Unlike the other pressure base, the threshold ceiling comes from maxTransducerValue and
 		/// the stabilisation delay replaces all of Calibration3. Any other bits in Calibration3 are
-		/// lost. Null arguments leave their settings alone, but all dirty flags are reassigned at
-		/// the end.
+		/// lost. Null arguments leave their settings and dirty flags alone.
 		/// </summary>
 		public static void SensorEdit(ISensor sens, int maxTransducerValue, double? heartBeat, double? awareStateHeartBeat, int? assessmentsPerHeartBeat, double? minimumThreshold, double? maximumThreshold, double? awareStateBuffer, int? stabilizationDelay, int? failedTransmissionsBeforeLinkMode)
 		{
@@ -252,10 +251,10 @@ namespace Belvador
                 generalConfig2Dirty = true;
             }
 
-            sens.GeneralConfigDirty = generalConfigDirty;
-			sens.GeneralConfig2Dirty = generalConfig2Dirty;
-			sens.ProfileConfigDirty = profileConfigDirty;
-			sens.ProfileConfig2Dirty = profileConfig2Dirty;
+            sens.GeneralConfigDirty |= generalConfigDirty;
+			sens.GeneralConfig2Dirty |= generalConfig2Dirty;
+			sens.ProfileConfigDirty |= profileConfigDirty;
+			sens.ProfileConfig2Dirty |= profileConfig2Dirty;
 		}
 	}
 	#endregion

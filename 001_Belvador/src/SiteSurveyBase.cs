@@ -253,10 +253,10 @@ namespace Belvador
             }
 
             //Write the dirty flags back to the sensor
-            sens.GeneralConfigDirty = generalconfig;
-            sens.GeneralConfig2Dirty = generalconfig2;
-            sens.ProfileConfigDirty = profileconfig;
-            sens.ProfileConfig2Dirty = profileconfig2;
+            sens.GeneralConfigDirty |= generalconfig;
+            sens.GeneralConfig2Dirty |= generalconfig2;
+            sens.ProfileConfigDirty |= profileconfig;
+            sens.ProfileConfig2Dirty |= profileconfig2;
         }
         #endregion
     }

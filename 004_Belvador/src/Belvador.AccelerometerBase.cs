@@ -133,10 +133,10 @@ namespace Belvador
 				generalConfig2 = true;
 			}
 			#endregion 1.3.0
-			sens.GeneralConfigDirty = generalConfig;
-			sens.GeneralConfig2Dirty = generalConfig2;
-			sens.ProfileConfigDirty = profileConfig;
-			sens.ProfileConfig2Dirty = profile2Config;
+			sens.GeneralConfigDirty |= generalConfig;
+			sens.GeneralConfig2Dirty |= generalConfig2;
+			sens.ProfileConfigDirty |= profileConfig;
+			sens.ProfileConfig2Dirty |= profile2Config;
 		}
 	}
 }

@@ -83,6 +83,13 @@ namespace Belvador
                 sens.ReportInterval = heartBeat ?? _ApplicationBase.DefaultReportInterval;
 				generalConfig = true;
 			}
+			if (awareStateHeartBeat != null)
+			{
+				if (awareStateHeartBeat < 0.017) awareStateHeartBeat = 0.017;//1 per second
+				if (sens.ReportInterval < awareStateHeartBeat) awareStateHeartBeat = sens.ReportInterval;
+				sens.ActiveStateInterval = awareStateHeartBeat ?? _ApplicationBase.DefaultActiveStateInterval;
+				generalConfig = true;
+			}
 			if (performance != null)
 			{
 				if (performance ?? true)
@@ -116,10 +123,10 @@ namespace Belvador
 				generalConfig2 = true;
 			}
 			#endregion 1.3.0
-			sens.GeneralConfigDirty = generalConfig;
-			sens.GeneralConfig2Dirty = generalConfig2;
-			sens.ProfileConfigDirty = profileConfig;
-			sens.ProfileConfig2Dirty = profile2Config;
+			sens.GeneralConfigDirty |= generalConfig;
+			sens.GeneralConfig2Dirty |= generalConfig2;
+			sens.ProfileConfigDirty |= profileConfig;
+			sens.ProfileConfig2Dirty |= profile2Config;
 		}
 		public static Dictionary<string, object> GetDefaults(Version version, string platform)
 		{

@@ -223,9 +223,8 @@ namespace Belvador
 					g = ADCGainMinimum;
 				if (g > ADCGainMaximum)
 					g = ADCGainMaximum;
-				// Here gain goes into Calibration1 alone, not in the packed form used by
-				// DefaultCalibration1.
-				sens.Calibration1 = g;
+				// Gain goes into the lower 16 bits of Calibration1, as packed in DefaultCalibration1.
+				sens.Calibration1 = (sens.Calibration1 & 0xFFFF0000) | g;
 				profile2Config = true;
 			}
 			if (noiseRejection != null)
@@ -235,7 +234,7 @@ namespace Belvador
 					g = NoiseRejectionMinimum;
 				if (g > NoiseRejectionMaximum)
 					g = NoiseRejectionMaximum;
-				sens.Calibration2 = g;
+				sens.Calibration1 = (g << 16) | (sens.Calibration1 & 0xFFFF);
 				profile2Config = true;
 			}
 			if (averagingFilter != null)
@@ -245,7 +244,7 @@ namespace Belvador
 					g = AveragingFilterMinimum;
 				if (g > AveragingFilterMaximum)
 					g = AveragingFilterMaximum;
-				sens.Calibration3 = g;
+				sens.Calibration2 = g;
 				profile2Config = true;
 			}
 			if (offset != null)
@@ -268,10 +267,10 @@ namespace Belvador
 				generalConfig2 = true;
 			}
 			#endregion 1.3.0
-			sens.GeneralConfigDirty = generalConfig;
-			sens.GeneralConfig2Dirty = generalConfig2;
-			sens.ProfileConfigDirty = profileConfig;
-			sens.ProfileConfig2Dirty = profile2Config;
+			sens.GeneralConfigDirty |= generalConfig;
+			sens.GeneralConfig2Dirty |= generalConfig2;
+			sens.ProfileConfigDirty |= profileConfig;
+			sens.ProfileConfig2Dirty |= profile2Config;
 		}
 	}
 }

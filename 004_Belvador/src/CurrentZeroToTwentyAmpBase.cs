@@ -250,21 +250,20 @@ namespace Belvador
             else
                 SetHystLower(sens, hysteresis * 100);
 
-            // The cast binds before the multiply, so 1.75 becomes 1 and then 100. Only whole amps
-            // survive here.
+            // Thresholds are stored in hundredths of an amp, so 1.75 becomes 175.
             if (minimumThreshold < 0.0)
                 sens.MinimumThreshold = 0;
             else if (minimumThreshold > 120.0)
                 sens.MinimumThreshold = 12000;
             else
-                sens.MinimumThreshold = (Int64)minimumThreshold * 100;
+                sens.MinimumThreshold = Convert.ToInt64(minimumThreshold * 100);
 
             if (maximumThreshold < 0.0)
                 sens.MaximumThreshold = 0;
             else if (maximumThreshold > 225.0)
                 sens.MaximumThreshold = 22500;
             else
-                sens.MaximumThreshold = (Int64)maximumThreshold * 100;
+                sens.MaximumThreshold = Convert.ToInt64(maximumThreshold * 100);
 
             // The accumulate flag lives in the top byte of Hysteresis. SetHystFourthByte leaves
             // the low 24 bits alone.
@@ -469,12 +468,11 @@ namespace Belvador
                 sens.Recovery = failedTransmissionsBeforeLinkMode ?? DefaultRecovery; general2Dirty = true;
                 #endregion
             }
-            // Every flag is assigned, so any group not touched in this call is marked clean. This
-            // drops earlier unsent changes to that group.
-            sens.GeneralConfigDirty = generalDirty;
-            sens.GeneralConfig2Dirty = general2Dirty;
-            sens.ProfileConfigDirty = profileDirty;
-            sens.ProfileConfig2Dirty = profile2Dirty;
+            // The flags are ORed, so earlier unsent changes to a group stay marked.
+            sens.GeneralConfigDirty |= generalDirty;
+            sens.GeneralConfig2Dirty |= general2Dirty;
+            sens.ProfileConfigDirty |= profileDirty;
+            sens.ProfileConfig2Dirty |= profile2Dirty;
         }
 
         #endregion
@@ -498,7 +496,10 @@ namespace Belvador
         }
         public static Int64 GetAveragingInterval(BaseApplication.ISensor sensor)
         {
-            return sensor.Calibration3 / 100;
+            // SensorEdit stores the count on newer firmware and milliseconds on older firmware.
+            if (new Version(sensor.FirmwareVersion) >= new Version("14.26.17.10"))
+                return sensor.Calibration3;
+            return sensor.Calibration3 / 1000;
         }
 
         public static Int64 GetCurrentShiftAware(BaseApplication.ISensor sensor)

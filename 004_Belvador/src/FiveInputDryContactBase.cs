@@ -67,8 +67,8 @@ namespace Belvador
         }
 
         /// <summary>
-        /// Applies clamped, non-null edits and then sets all four dirty flags, clearing any flag
-        /// this call did not raise.
+        /// Applies clamped, non-null edits and then marks their groups dirty, keeping any flag
+        /// already set.
         /// </summary>
         public static void SensorEdit(ISensor sens, Double? heartBeat, Double? awareStateHeartBeat, Int64? timeToReArm, Int64? debounceResponseTime
                                        , Int64? eventDetectionType1, Int64? eventDetectionType2, Int64? eventDetectionType3, Int64? eventDetectionType4
@@ -216,10 +216,10 @@ namespace Belvador
             }
 
 
-            sens.GeneralConfigDirty = isGeneralConfigDirty;
-            sens.GeneralConfig2Dirty = isGeneralConfig2Dirty;
-            sens.ProfileConfigDirty = isProfileConfigDirty;
-            sens.ProfileConfig2Dirty = isProfileConfig2Dirty;
+            sens.GeneralConfigDirty |= isGeneralConfigDirty;
+            sens.GeneralConfig2Dirty |= isGeneralConfig2Dirty;
+            sens.ProfileConfigDirty |= isProfileConfigDirty;
+            sens.ProfileConfig2Dirty |= isProfileConfig2Dirty;
         }
     }
 }

@@ -65,7 +65,6 @@ namespace Belvador {
                     // new value 64876.
                     var d = Convert.ToInt32((o * 20470) / sensor.Calibration1);
                     sensor.Calibration1 = (r * 20470) / d;
-                    sensor.ProfileConfigDirty = false;
                     sensor.ProfileConfig2Dirty = sendSensorUpdate;
                 }
             }
@@ -213,27 +212,26 @@ namespace Belvador {
             }
 
             // Clean up
-            sens.GeneralConfigDirty = dirty0;
-            sens.GeneralConfig2Dirty = dirty2;
-            sens.ProfileConfigDirty = dirty3;
+            sens.GeneralConfigDirty |= dirty0;
+            sens.GeneralConfig2Dirty |= dirty2;
+            sens.ProfileConfigDirty |= dirty3;
             // Flags map crosswise: dirty1 (power option, delay) sets ProfileConfig2Dirty and
             // dirty3 (measurements, thresholds, hysteresis) sets ProfileConfigDirty. Each flag is
-            // overwritten, so a section not edited in this call is marked clean.
-            sens.ProfileConfig2Dirty = dirty1;
+            // ORed, so a section left dirty by an earlier edit stays dirty.
+            sens.ProfileConfig2Dirty |= dirty1;
         }
 
         public static Int64 GetMinimumThreshold(Sensor sensor) {
-            // Stored thresholds are divided by 100 here but were scaled by 1000 on edit, so 20000
-            // reads back as 200.
-            return sensor.MinimumThreshold / 100;
+            // Stored thresholds were scaled by 1000 on edit, so 20000 reads back as 20.
+            return sensor.MinimumThreshold / 1000;
         }
 
         public static Int64 GetMaximumThreshold(Sensor sensor) {
-            return sensor.MaximumThreshold / 100;
+            return sensor.MaximumThreshold / 1000;
         }
 
         public static Int64 GetHysteresis(Sensor sensor) {
-            return sensor.Hysteresis / 100;
+            return sensor.Hysteresis / 1000;
         }
 
         public static Int64 GetPowerOption(Sensor sensor) {

@@ -45,7 +45,7 @@ namespace Belvador
             Array.Copy(BitConverter.GetBytes(sensorID), 0, cmd, 1, 4);
             cmd[5] = 0x04;
             Array.Copy(BitConverter.GetBytes((uint)capacitance), 0, cmd, 6, 4);
-            Array.Copy(BitConverter.GetBytes((uint)percent * 100), 0, cmd, 10, 4);
+            Array.Copy(BitConverter.GetBytes(Convert.ToUInt32(percent * 100)), 0, cmd, 10, 4);
             return cmd;
         }
 
@@ -118,7 +118,7 @@ namespace Belvador
             bool GeneralConfigEdited = false;
             bool GeneralConfig2Edited = false;
             bool ProfileConfigEdited = false;
-            
+            bool ProfileConfig2Edited = false;
 
             #region Calc_LN2Level
             // Each supplied value is clamped before it is stored. A null argument leaves that
@@ -163,10 +163,12 @@ namespace Belvador
             }
             if (minimumThreshold != null)
             {
-                long testValue = Convert.ToInt32(((double?)minimumThreshold * 100)) << 16;
-                testValue += 60536;
+                // The level in hundredths of a percent is clamped to the default range, then
+                // packed into the upper 16 bits.
+                long testValue = Convert.ToInt32(((double?)minimumThreshold * 100));
                 if (testValue < Convert.ToInt64(defaults["DefaultMinimumThreshold"])) testValue = Convert.ToInt64(defaults["DefaultMinimumThreshold"]);
                 if (testValue > Convert.ToInt64(defaults["DefaultMaximumThreshold"])) testValue = Convert.ToInt64(defaults["DefaultMaximumThreshold"]);
+                testValue = (testValue << 16) + 60536;
 
                 sens.MinimumThreshold = testValue;
 
@@ -174,10 +176,10 @@ namespace Belvador
             }
             if (maximumThreshold != null)
             {
-                long testValue = Convert.ToInt32(((double?)maximumThreshold * 100)) << 16;
-                testValue += 15000;
+                long testValue = Convert.ToInt32(((double?)maximumThreshold * 100));
                 if (testValue < Convert.ToInt64(defaults["DefaultMinimumThreshold"])) testValue = Convert.ToInt64(defaults["DefaultMinimumThreshold"]);
                 if (testValue > Convert.ToInt64(defaults["DefaultMaximumThreshold"])) testValue = Convert.ToInt64(defaults["DefaultMaximumThreshold"]);
+                testValue = (testValue << 16) + 15000;
 
                 sens.MaximumThreshold = testValue;
                 // A maximum threshold below the stored minimum is raised to the minimum, so the
@@ -203,6 +205,7 @@ namespace Belvador
                 if (zeroCapacitance < -50) zeroCapacitance = -50;
                 if (zeroCapacitance > 50) zeroCapacitance = 50;
                 sens.Calibration1 = testValue;
+                ProfileConfig2Edited = true;
             }
             if (hundredCapacitance != null)
             {
@@ -210,36 +213,39 @@ namespace Belvador
                 if (hundredCapacitance < -50) hundredCapacitance = -50;
                 if (hundredCapacitance > 50) hundredCapacitance = 50;
                 sens.Calibration2 = testValue;
+                ProfileConfig2Edited = true;
             }
             if (measurementDelay != null)
             {
-                long testValue = (long)measurementDelay;
                 if (measurementDelay < -50) measurementDelay = -50;
                 if (measurementDelay > 50) measurementDelay = 50;
+                long testValue = (long)measurementDelay;
                 sens.Calibration3 = testValue;
+                ProfileConfig2Edited = true;
             }
 
 
-            // These flags are assigned rather than ORed, so any config this call did not edit has
-            // its dirty flag cleared. GeneralConfig2Dirty always ends up false.
-            sens.GeneralConfigDirty = GeneralConfigEdited;
-            sens.GeneralConfig2Dirty = GeneralConfig2Edited;
-            sens.ProfileConfigDirty = ProfileConfigEdited;
+            // These flags are ORed, so a change still pending from an earlier edit stays marked.
+            sens.GeneralConfigDirty |= GeneralConfigEdited;
+            sens.GeneralConfig2Dirty |= GeneralConfig2Edited;
+            sens.ProfileConfigDirty |= ProfileConfigEdited;
+            sens.ProfileConfig2Dirty |= ProfileConfig2Edited;
             #endregion Calc_TT33
         }
 
         public static long GetMinimumThreshold(BaseApplication.Sensor sensor)
         {
-            // Integer division truncates toward zero, for example 1999 / 100 = 19.
-            return sensor.MinimumThreshold / 100;
+            // The value sits in the upper 16 bits. Integer division truncates toward zero, for
+            // example 1999 / 100 = 19.
+            return (sensor.MinimumThreshold >> 16) / 100;
         }
         public static long GetMaximumThreshold(BaseApplication.Sensor sensor)
         {
-            return sensor.MaximumThreshold / 100;
+            return (sensor.MaximumThreshold >> 16) / 100;
         }
         public static long GetHysteresis(BaseApplication.Sensor sensor)
         {
-            return sensor.Hysteresis / 100;
+            return (sensor.Hysteresis >> 16) / 100;
         }
 
     }

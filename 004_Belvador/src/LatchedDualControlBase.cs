@@ -109,11 +109,10 @@ namespace Belvador
         {
             sens.ReportInterval = heartBeat;
             // Hysteresis is in seconds and the heartbeat is in minutes, hence the division by 60.
-            // When the heartbeat is lower, Hysteresis is set to the heartbeat's minute value, cast
-            // to a whole number, without converting it to seconds.
+            // When the heartbeat is lower, Hysteresis is set to the heartbeat in seconds.
             if (sens.ReportInterval < sens.Hysteresis / 60)
             {
-                sens.Hysteresis = (long)sens.ReportInterval;
+                sens.Hysteresis = Convert.ToInt64(sens.ReportInterval * 60);
                 sens.ProfileConfigDirty = sendSensorUpdate;
             }
             sens.ActiveStateInterval = sens.ReportInterval;
@@ -129,7 +128,7 @@ namespace Belvador
             sens.ActiveStateInterval = sens.ReportInterval;
             if (sens.ReportInterval < sens.Hysteresis / 60)
             {
-                sens.Hysteresis = (long)sens.ReportInterval;
+                sens.Hysteresis = Convert.ToInt64(sens.ReportInterval * 60);
                 sens.ProfileConfigDirty = sendSensorUpdate;
             }
 
@@ -159,8 +158,8 @@ namespace Belvador
         public static void UpdateSensorProfileConfig1(BaseApplication.Sensor sens, double pollrate, bool sendSensorUpdate)
         {
             sens.Hysteresis = (Int64)(pollrate * 60);
-            if ((sens.ReportInterval/60) < (sens.Hysteresis / 60))
-                sens.Hysteresis = (long)sens.ReportInterval;
+            if (sens.ReportInterval < (sens.Hysteresis / 60))
+                sens.Hysteresis = Convert.ToInt64(sens.ReportInterval * 60);
 
             sens.ProfileConfigDirty = sendSensorUpdate; //Send Profile Configs to sensor.
 
@@ -284,12 +283,11 @@ namespace Belvador
                 generalConfig2Dirty = true;
             }
 
-            // Each flag is assigned, not ORed, so a flag left unset by this call clears any
-            // earlier pending update.
-            sens.GeneralConfigDirty = generalConfigDirty; //send General Configs to sensor
-            sens.GeneralConfig2Dirty = generalConfig2Dirty; //send General Configs to sensor
-            sens.ProfileConfigDirty = profileConfigDirty; //Send Profile Configs to sensor.
-            sens.ProfileConfig2Dirty = profileConfig2Dirty; //Send Profile Configs to sensor.
+            // Each flag is ORed, so an earlier pending update stays marked.
+            sens.GeneralConfigDirty |= generalConfigDirty; //send General Configs to sensor
+            sens.GeneralConfig2Dirty |= generalConfig2Dirty; //send General Configs to sensor
+            sens.ProfileConfigDirty |= profileConfigDirty; //Send Profile Configs to sensor.
+            sens.ProfileConfig2Dirty |= profileConfig2Dirty; //Send Profile Configs to sensor.
         }
     }
 }

@@ -84,8 +84,7 @@ namespace Belvador
 
         /// <summary>
         /// Clamps each non-null setting into range, writes it into the sensor's packed fields and
-        /// then sets all four dirty flags, so a field this call does not touch is left marked
-        /// clean.
+        /// then marks the edited groups dirty, keeping any flag already set.
         /// </summary>
         public static void SensorEdit(ISensor sens, Double? heartBeat, Double? awareStateHeartBeat, Int32? assessmentsPerHeartBeat
                                            , Double? minimumThresholdTemperature, Double? maximumThresholdTemperature, Double? hysteresisTemperature
@@ -300,11 +299,11 @@ namespace Belvador
                 isProfileConfig2Dirty = true;
             }
 
-            // Assigning false clears any earlier pending flag, not only the ones this call raised.
-            sens.GeneralConfigDirty = isGeneralConfigDirty;
-            sens.GeneralConfig2Dirty = isGeneralConfig2Dirty;
-            sens.ProfileConfigDirty = isProfileConfigDirty;
-            sens.ProfileConfig2Dirty = isProfileConfig2Dirty;
+            // The flags are ORed, so an earlier pending flag stays set.
+            sens.GeneralConfigDirty |= isGeneralConfigDirty;
+            sens.GeneralConfig2Dirty |= isGeneralConfig2Dirty;
+            sens.ProfileConfigDirty |= isProfileConfigDirty;
+            sens.ProfileConfig2Dirty |= isProfileConfig2Dirty;
         }
 
         #region Sensor Editing Helpers - Profile & Profile 2

@@ -81,8 +81,8 @@ namespace Belvador
             defaults["DefaultHysteresis"] = 0x1E000078;
             // SensorEdit clamps both thresholds to the range between these two defaults, after
             // scaling user input by 100.
-            defaults["DefaultMinimumThreshold"] = 0xC1;
-            defaults["DefaultMaximumThreshold"] = 0x91;
+            defaults["DefaultMinimumThreshold"] = 0x91;
+            defaults["DefaultMaximumThreshold"] = 0xC1;
             defaults["DefaultCalibration1"] = 0x50CE03CE;
             defaults["DefaultCalibration2"] = 0x03325032;
             // Matches the upper clamp that SensorEdit applies to the inactivity reset time.
@@ -115,8 +115,8 @@ namespace Belvador
             // a parsable version string, or the Version constructor throws.
             Dictionary<string, object> defaults = GetDefaults(new Version(sens.FirmwareVersion), sens.GenerationType);
             bool generalConfigDirty = false;
-            // Nothing in this method sets this flag, so the general config 2 dirty flag is always
-            // cleared here.
+            // Nothing in this method sets this flag, so the general config 2 dirty flag is never
+            // raised here.
             bool generalConfig2Dirty = false;//always false
             bool profileConfigDirty = false;
             bool profileConfig2Dirty = false;
@@ -299,13 +299,12 @@ namespace Belvador
                 profileConfig2Dirty = true;
             }
 
-            // Every flag is assigned, not ORed, so a call that sets no values clears pending flags
-            // from earlier edits.
-            sens.GeneralConfigDirty = generalConfigDirty; //send General Configs to sensor
-            sens.GeneralConfig2Dirty = generalConfig2Dirty; //send General Configs to sensor
-            sens.ProfileConfigDirty = profileConfigDirty; //Send Profile Configs to sensor.
+            // Every flag is ORed, so pending flags from earlier edits stay set.
+            sens.GeneralConfigDirty |= generalConfigDirty; //send General Configs to sensor
+            sens.GeneralConfig2Dirty |= generalConfig2Dirty; //send General Configs to sensor
+            sens.ProfileConfigDirty |= profileConfigDirty; //Send Profile Configs to sensor.
 
-            sens.ProfileConfig2Dirty = profileConfig2Dirty; //Send Profile Configs to sensor.
+            sens.ProfileConfig2Dirty |= profileConfig2Dirty; //Send Profile Configs to sensor.
 
         }
 

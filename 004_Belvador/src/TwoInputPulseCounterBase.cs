@@ -275,12 +275,11 @@ namespace Belvador
                 sens.Recovery = failedTransmissionsBeforeLinkMode ?? _ApplicationBase.DefaultRecovery;
                 gc2Dirty = true;
             }
-            // The flags are assigned rather than OR-ed, so any group not edited in this call is
-            // marked clean even if it was dirty before.
-            sens.GeneralConfigDirty = gcDirty;
-            sens.GeneralConfig2Dirty = gc2Dirty;
-            sens.ProfileConfigDirty = pcDirty;
-            sens.ProfileConfig2Dirty = pc2Dirty;
+            // The flags are OR-ed, so a group that was dirty before stays dirty.
+            sens.GeneralConfigDirty |= gcDirty;
+            sens.GeneralConfig2Dirty |= gc2Dirty;
+            sens.ProfileConfigDirty |= pcDirty;
+            sens.ProfileConfig2Dirty |= pc2Dirty;
 
         }
 

@@ -47,9 +47,10 @@ namespace Belvador.Tests
             // The profile flags are left as they were.
             Sensors.AssertDirty(sensor, true, true, true, false);
 
+            // A later edit keeps the flags still pending from the first.
             ActiveIDBase.SensorEdit(sensor, null, null, -3);
             Assert.Equal(0, sensor.Recovery);
-            Sensors.AssertDirty(sensor, false, true, true, false);
+            Sensors.AssertDirty(sensor, true, true, true, false);
         }
 
         [Fact]
@@ -185,7 +186,7 @@ namespace Belvador.Tests
 
             AdvancedVibration2Base.SensorEdit(sensor, null, null, 50000, 1.5, 3, 20, 5, 1, -1, 90.7, 127, 100, 1, 3, null);
 
-            Assert.Equal(65535, sensor.Hysteresis);
+            Assert.Equal(43200, sensor.Hysteresis);
             Assert.Equal(0xFF000096L, sensor.MaximumThreshold);
             Assert.Equal(2.55, AdvancedVibration2Base.GetVibrationSensitivityThreshold(sensor));
             Assert.Equal(0x00010210L, sensor.Calibration1);
@@ -198,7 +199,7 @@ namespace Belvador.Tests
             Assert.Equal(5, sensor.ReportInterval);
             Assert.Equal(5, sensor.ActiveStateInterval);
             Assert.Equal(10, sensor.Recovery);
-            Sensors.AssertDirty(sensor, true, true, false, false);
+            Sensors.AssertDirty(sensor, true, true, true, true);
         }
 
         [Fact]
@@ -312,7 +313,14 @@ namespace Belvador.Tests
             Assert.Equal(1024 + 256, sensor.Calibration2);
             Assert.Equal(0, sensor.Calibration4);
             Assert.Equal(256, sensor.MinimumThreshold);
-            Sensors.AssertDirty(sensor, true, false, true, true);
+            Sensors.AssertDirty(sensor, true, true, true, true);
+
+            // The scroll speed takes the low byte; the other bits of the word keep their values.
+            sensor.Calibration2 = 0x13880601;
+            AttentionBase.SensorEdit(sensor, null, null, null, null, true, false, false, false, 3, null, null, null);
+            Assert.Equal(0x13880803L, sensor.Calibration2);
+            AttentionBase.SensorEdit(sensor, null, null, null, null, false, false, false, true, null, null, null, null);
+            Assert.Equal(0x13880103L, sensor.Calibration2);
         }
 
         [Fact]
@@ -422,7 +430,7 @@ namespace Belvador.Tests
             Sensors.AssertDirty(sensor, true, false, false, false);
 
             Control_1Base.UpdateSensorHeartBeat(sensor, 5, true);
-            Assert.Equal(5, sensor.Hysteresis);
+            Assert.Equal(300, sensor.Hysteresis);
             Assert.Equal(5, sensor.ActiveStateInterval);
             Sensors.AssertDirty(sensor, true, false, true, false);
         }
@@ -438,6 +446,10 @@ namespace Belvador.Tests
             Assert.Equal(250, sensor.TransmitIntervalLink);
             Control_1Base.UpdateSensorGeneralConfig1(sensor, 30, -1, true);
             Assert.Equal(0, sensor.TransmitIntervalLink);
+            // A heartbeat below the poll becomes the poll, in seconds.
+            sensor.Hysteresis = 600;
+            Control_1Base.UpdateSensorGeneralConfig1(sensor, 5, 0, true);
+            Assert.Equal(300, sensor.Hysteresis);
 
             Control_1Base.UpdateSensorGeneralConfig2(sensor, 11, true);
             Assert.Equal(10, sensor.Recovery);
@@ -445,6 +457,12 @@ namespace Belvador.Tests
             sensor.ReportInterval = 720;
             Control_1Base.UpdateSensorProfileConfig1(sensor, 2.5, true);
             Assert.Equal(150, sensor.Hysteresis);
+            // Both are compared in minutes; a poll above the heartbeat takes the heartbeat in seconds.
+            sensor.ReportInterval = 10;
+            Control_1Base.UpdateSensorProfileConfig1(sensor, 5, true);
+            Assert.Equal(300, sensor.Hysteresis);
+            Control_1Base.UpdateSensorProfileConfig1(sensor, 20, true);
+            Assert.Equal(600, sensor.Hysteresis);
 
             Control_1Base.UpdateSensorProfileConfig2(sensor, true, false, 0, long.MaxValue, true);
             Assert.Equal(new[] { 1, 0, _ApplicationBase.DefaultCalibration3, _ApplicationBase.DefaultCalibration4 }, new[] { sensor.Calibration1, sensor.Calibration2, sensor.Calibration3, sensor.Calibration4 });
@@ -537,6 +555,8 @@ namespace Belvador.Tests
             Assert.Equal(0x30000, sensor.Calibration3);
             Assert.Equal(0, sensor.Recovery);
 
+            // Once the sensor has taken the changes, an edit marks only its own block.
+            sensor.GeneralConfigDirty = sensor.GeneralConfig2Dirty = sensor.ProfileConfigDirty = sensor.ProfileConfig2Dirty = false;
             Pressure750PSIBase.SensorEdit(sensor, null, null, null, null, 1000, null, null, null);
             Assert.Equal(7500, sensor.MaximumThreshold);
             Sensors.AssertDirty(sensor, false, false, true, false);
@@ -599,7 +619,7 @@ namespace Belvador.Tests
             Assert.Equal(0, sensor.MinimumThreshold);
             Assert.Equal(0, sensor.Hysteresis);
             Assert.Equal(0, sensor.Calibration3);
-            Sensors.AssertDirty(sensor, true, false, true, true);
+            Sensors.AssertDirty(sensor, true, true, true, true);
 
             PressureNPSIBase.SensorEdit(sensor, 300, null, null, null, null, null, null, 500, null);
             Assert.Equal(500, sensor.Calibration3);
@@ -659,6 +679,8 @@ namespace Belvador.Tests
             Assert.Equal(new long[] { 5, 3600, 0, 100 }, new[] { sensor.Calibration1, sensor.Calibration2, sensor.Calibration3, sensor.Calibration4 });
             Assert.Equal(new long[] { 2000, 0, 0 }, new[] { sensor.MinimumThreshold, sensor.MaximumThreshold, sensor.Hysteresis });
 
+            // Once the sensor has taken the changes, an edit marks only its own block.
+            sensor.ProfileConfigDirty = sensor.ProfileConfig2Dirty = false;
             SiteSurveyBase.SensorEdit(sensor, 300, null, null, null, null, null, null);
             Assert.Equal(240, sensor.Calibration1);
             Sensors.AssertDirty(sensor, false, false, false, true);

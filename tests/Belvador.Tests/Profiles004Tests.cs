@@ -41,7 +41,6 @@ namespace Belvador.Tests
         public void Accelerometer_SensorEdit_ClampsAndNeverMarksProfileConfig2()
         {
             var sensor = Sensors.New();
-            sensor.ProfileConfig2Dirty = true;
 
             AccelerometerBase.SensorEdit(sensor, 1000, 800, 0, 11);
             Assert.Equal(new[] { 720.0, 720.0 }, new[] { sensor.ReportInterval, sensor.ActiveStateInterval });
@@ -104,6 +103,14 @@ namespace Belvador.Tests
             Assert.Equal(0xFF1E, sensor.Calibration2);
             Assert.Equal(0, sensor.Recovery);
 
+            // The aware heartbeat is stored, held at the heartbeat.
+            AccelerometerTriggeredBase.SensorEdit(sensor, 20, null, null, 45, null);
+            Assert.Equal(new[] { 20.0, 20.0 }, new[] { sensor.ReportInterval, sensor.ActiveStateInterval });
+            AccelerometerTriggeredBase.SensorEdit(sensor, null, null, null, 10, null);
+            Assert.Equal(10, sensor.ActiveStateInterval);
+
+            // Once the sensor has taken the changes, an edit marks only its own block.
+            sensor.GeneralConfigDirty = sensor.GeneralConfig2Dirty = sensor.ProfileConfigDirty = sensor.ProfileConfig2Dirty = false;
             AccelerometerTriggeredBase.SensorEdit(sensor, null, null, 0.01, null, null);
             Assert.Equal(0x811E, sensor.Calibration2);
             Sensors.AssertDirty(sensor, false, false, false, true);
@@ -199,7 +206,8 @@ namespace Belvador.Tests
             Assert.Equal(150000, sensor.MinimumThreshold);
             Assert.Equal(150000, sensor.MaximumThreshold);
             Assert.Equal(10000000, sensor.Hysteresis);
-            Assert.Equal(new long[] { 7, 0, 30, 25000 }, Calibrations(sensor));
+            // Gain is the low half of Calibration1 and the averaging filter is Calibration2.
+            Assert.Equal(new long[] { 7, 30, 0, 25000 }, Calibrations(sensor));
             Assert.Equal(10, sensor.Recovery);
             Sensors.AssertDirty(sensor, true, true, true, true);
 
@@ -207,8 +215,11 @@ namespace Belvador.Tests
             Assert.Equal(-100000000, sensor.MinimumThreshold);
             Assert.Equal(100000000, sensor.MaximumThreshold);
             Assert.Equal(0, sensor.Hysteresis);
-            Assert.Equal(new long[] { 0, 3, 1, 25000 }, Calibrations(sensor));
+            // Noise rejection is the upper half of Calibration1; each half keeps the other.
+            Assert.Equal(new long[] { 0x30000, 1, 0, 25000 }, Calibrations(sensor));
             Assert.Equal(0, sensor.Recovery);
+            ResistiveBridgeMeterBase.SensorEdit(sensor, null, null, null, null, null, 5, null, null, null, null);
+            Assert.Equal(0x30005, sensor.Calibration1);
 
             // A minimum above the stored maximum is held at it.
             sensor.MaximumThreshold = 500;
@@ -223,6 +234,7 @@ namespace Belvador.Tests
             ResistiveBridgeMeterBase.SensorEdit(sensor, 20, null, null, null, null, null, null, null, null, null);
             Sensors.AssertDirty(sensor, true, false, false, false);
 
+            sensor.GeneralConfigDirty = false;
             ResistiveBridgeMeterBase.SensorEdit(sensor, null, null, null, null, null, null, null, null, -0.5, null);
             Assert.Equal(-50000, sensor.Calibration4);
             Sensors.AssertDirty(sensor, false, false, false, true);
@@ -288,7 +300,7 @@ namespace Belvador.Tests
             Assert.Equal(new long[] { 0, 0, 30, 6553500 }, Calibrations(sensor));
             Assert.Equal(10, sensor.Recovery);
             Sensors.AssertDirty(sensor, true, true, true, true);
-            Assert.Equal(new long[] { 12, 12, 2, 65535, 1 }, new[] { CurrentZeroToTwentyAmpBase.GetMinimumThreshold(sensor), CurrentZeroToTwentyAmpBase.GetMaximumThreshold(sensor), CurrentZeroToTwentyAmpBase.GetHysteresis(sensor), CurrentZeroToTwentyAmpBase.GetCurrentShiftAware(sensor), CurrentZeroToTwentyAmpBase.GetAccumulate(sensor) });
+            Assert.Equal(new long[] { 12, 12, 2, 30, 65535, 1 }, new[] { CurrentZeroToTwentyAmpBase.GetMinimumThreshold(sensor), CurrentZeroToTwentyAmpBase.GetMaximumThreshold(sensor), CurrentZeroToTwentyAmpBase.GetHysteresis(sensor), CurrentZeroToTwentyAmpBase.GetAveragingInterval(sensor), CurrentZeroToTwentyAmpBase.GetCurrentShiftAware(sensor), CurrentZeroToTwentyAmpBase.GetAccumulate(sensor) });
 
             // Older firmware keeps the averaging interval in milliseconds.
             sensor = Sensors.New("14.26.17.9");
@@ -298,6 +310,7 @@ namespace Belvador.Tests
             Assert.Equal(2000, sensor.MaximumThreshold);
             Assert.Equal(0, sensor.Hysteresis);
             Assert.Equal(new long[] { 0, 0, 1000, 0 }, Calibrations(sensor));
+            Assert.Equal(1, CurrentZeroToTwentyAmpBase.GetAveragingInterval(sensor));
             Assert.Equal(0, sensor.Recovery);
             Sensors.AssertDirty(sensor, false, true, true, true);
         }
@@ -327,7 +340,7 @@ namespace Belvador.Tests
             CurrentZeroToTwentyAmpBase.UpdateSensorProfileConfig1(sensor, 5, true, 7, 1.75, 300, true);
             Assert.Equal(5, sensor.MeasurementsPerTransmission);
             Assert.Equal(0x010001F4, sensor.Hysteresis);
-            Assert.Equal(100, sensor.MinimumThreshold);
+            Assert.Equal(175, sensor.MinimumThreshold);
             Assert.Equal(22500, sensor.MaximumThreshold);
 
             CurrentZeroToTwentyAmpBase.UpdateSensorProfileConfig1(sensor, 5, false, 2, -1, -1, true);
@@ -408,7 +421,7 @@ namespace Belvador.Tests
             Assert.Equal(25, sensor.Calibration4);
             Assert.Equal(new long[] { 2, 1 }, new[] { sensor.Calibration1, sensor.Calibration2 });
             Assert.Equal(0, sensor.Recovery);
-            Sensors.AssertDirty(sensor, true, true, false, true);
+            Sensors.AssertDirty(sensor, true, true, true, true);
 
             FiveInputDryContactBase.SensorEdit(sensor, null, null, 0, null, null, null, null, null, null, null);
             Assert.Equal(1, sensor.Calibration3);
@@ -437,11 +450,14 @@ namespace Belvador.Tests
             Assert.Equal(new[] { 720.0, 720.0 }, new[] { sensor.ReportInterval, sensor.ActiveStateInterval });
             Assert.Equal(1, sensor.MeasurementsPerTransmission);
             Assert.Equal(new long[] { 5500, 20000, 5000 }, new[] { sensor.MinimumThreshold, sensor.MaximumThreshold, sensor.Hysteresis });
+            Assert.Equal(new long[] { 5, 20, 5 }, new[] { HighResolution20mABase.GetMinimumThreshold(sensor), HighResolution20mABase.GetMaximumThreshold(sensor), HighResolution20mABase.GetHysteresis(sensor) });
             Assert.Equal((long)eAmpsPower.HighVoltage_10_30V_Internal4_20_mA, sensor.Calibration3);
             Assert.Equal(30000, sensor.Calibration4);
             Assert.Equal(10, sensor.Recovery);
             Sensors.AssertDirty(sensor, true, true, true, true);
 
+            // Once the sensor has taken the changes, an edit marks only its own block.
+            sensor.GeneralConfigDirty = sensor.GeneralConfig2Dirty = sensor.ProfileConfigDirty = sensor.ProfileConfig2Dirty = false;
             HighResolution20mABase.SensorEdit(sensor, null, null, null, null, null, null, -1, -5, null);
             Assert.Equal((long)eAmpsPower.LowVoltage_3_6V_MeasureELO, sensor.Calibration3);
             Assert.Equal(0, sensor.Calibration4);
@@ -469,7 +485,8 @@ namespace Belvador.Tests
 
             HighResolution20mABase.UpdateSensorCalibration(sensor, 1000, 1100, true);
             Assert.Equal(64620, sensor.Calibration1);
-            Sensors.AssertDirty(sensor, false, false, false, true);
+            // A pending profile change stays marked.
+            Sensors.AssertDirty(sensor, false, false, true, true);
 
             HighResolution20mABase.UpdateSensorCalibration(sensor, 0, 1100, true);
             Assert.Equal(64620, sensor.Calibration1);
@@ -504,6 +521,7 @@ namespace Belvador.Tests
         public void LN2Level_CalibrateFrame_AndCalibrationHelpers()
         {
             Assert.Equal(new byte[] { 0x74, 4, 3, 2, 1, 4, 0xE8, 0x03, 0, 0, 0x1C, 0x25, 0, 0 }, LN2LevelBase.CalibrateFrame(0x01020304, 95, 1000));
+            Assert.Equal(new byte[] { 0xE2, 0x04, 0, 0 }, LN2LevelBase.CalibrateFrame(1, 12.5, 0).Skip(10));
 
             var sensor = Sensors.New();
             LN2LevelBase.SetEmptyCalibration(sensor, 5);
@@ -531,22 +549,24 @@ namespace Belvador.Tests
         public void LN2Level_SensorEdit_ClampsIntoTheDefaultRangeAndStoresTheCalibrations()
         {
             var sensor = Sensors.New();
-            sensor.GeneralConfig2Dirty = true;
-            sensor.ProfileConfig2Dirty = true;
 
             LN2LevelBase.SensorEdit(sensor, 1000, 800, 0, -1, 1, 2.5, 20, -20, 30);
 
             Assert.Equal(new[] { 720.0, 720.0 }, new[] { sensor.ReportInterval, sensor.ActiveStateInterval });
             Assert.Equal(1, sensor.MeasurementsPerTransmission);
-            Assert.Equal(new long[] { 0, 10000, 250 << 16 }, new[] { sensor.MinimumThreshold, sensor.MaximumThreshold, sensor.Hysteresis });
+            // Each level, clamped to 0..10000 hundredths, sits in the upper 16 bits.
+            Assert.Equal(new long[] { 60536, (100 << 16) + 15000, 250 << 16 }, new[] { sensor.MinimumThreshold, sensor.MaximumThreshold, sensor.Hysteresis });
             Assert.Equal(new long[] { 20, -20, 30, 0 }, Calibrations(sensor));
-            // General config 2 is always cleared; profile config 2 is not this edit's.
+            // The calibrations mark profile config 2.
             Sensors.AssertDirty(sensor, true, false, true, true);
 
-            LN2LevelBase.SensorEdit(sensor, null, 0.001, 300, null, null, 9, null, null, null);
+            LN2LevelBase.SensorEdit(sensor, null, 0.001, 300, 25.5, 200, 9, null, null, 60);
             Assert.Equal(0.017, sensor.ActiveStateInterval);
             Assert.Equal(250, sensor.MeasurementsPerTransmission);
             Assert.Equal(500 << 16, sensor.Hysteresis);
+            Assert.Equal(new long[] { (2550 << 16) + 60536, (10000L << 16) + 15000 }, new[] { sensor.MinimumThreshold, sensor.MaximumThreshold });
+            Assert.Equal(new long[] { 25, 100, 5 }, new[] { LN2LevelBase.GetMinimumThreshold(sensor), LN2LevelBase.GetMaximumThreshold(sensor), LN2LevelBase.GetHysteresis(sensor) });
+            Assert.Equal(50, sensor.Calibration3);
         }
 
         [Fact]
@@ -599,6 +619,8 @@ namespace Belvador.Tests
             Assert.Equal(1, sensor.Calibration1);
             Assert.Equal(10, sensor.Recovery);
 
+            // Once the sensor has taken the changes, an edit marks only its own block.
+            sensor.GeneralConfigDirty = sensor.GeneralConfig2Dirty = sensor.ProfileConfigDirty = sensor.ProfileConfig2Dirty = false;
             LatchedDualControlBase.SensorEdit(sensor, 0.001, null, null, null, null, null, null);
             Assert.Equal(new[] { 0.017, 0.017 }, new[] { sensor.ReportInterval, sensor.ActiveStateInterval });
             Sensors.AssertDirty(sensor, true, false, false, false);
@@ -615,7 +637,7 @@ namespace Belvador.Tests
             Sensors.AssertDirty(sensor, true, false, false, false);
 
             LatchedDualControlBase.UpdateSensorHeartBeat(sensor, 5, true);
-            Assert.Equal(5, sensor.Hysteresis);
+            Assert.Equal(300, sensor.Hysteresis);
             Assert.Equal(5, sensor.ActiveStateInterval);
             Sensors.AssertDirty(sensor, true, false, true, false);
         }
@@ -629,6 +651,10 @@ namespace Belvador.Tests
             LatchedDualControlBase.UpdateSensorGeneralConfig1(sensor, 30, 251, true);
             Assert.Equal(new[] { 30.0, 30.0 }, new[] { sensor.ReportInterval, sensor.ActiveStateInterval });
             Assert.Equal(250, sensor.TransmitIntervalLink);
+            // A heartbeat below the poll becomes the poll, in seconds.
+            sensor.Hysteresis = 600;
+            LatchedDualControlBase.UpdateSensorGeneralConfig1(sensor, 5, 0, true);
+            Assert.Equal(300, sensor.Hysteresis);
 
             LatchedDualControlBase.UpdateSensorGeneralConfig2(sensor, -1, true);
             Assert.Equal(0, sensor.Recovery);
@@ -636,6 +662,13 @@ namespace Belvador.Tests
             sensor.ReportInterval = 720;
             LatchedDualControlBase.UpdateSensorProfileConfig1(sensor, 2.5, true);
             Assert.Equal(150, sensor.Hysteresis);
+            // Both are compared in minutes; a poll above the heartbeat takes the heartbeat in seconds.
+            sensor.ReportInterval = 120;
+            LatchedDualControlBase.UpdateSensorProfileConfig1(sensor, 10, true);
+            Assert.Equal(600, sensor.Hysteresis);
+            sensor.ReportInterval = 10;
+            LatchedDualControlBase.UpdateSensorProfileConfig1(sensor, 20, true);
+            Assert.Equal(600, sensor.Hysteresis);
 
             LatchedDualControlBase.UpdateSensorProfileConfig2(sensor, false, true, -5, 42, true);
             Assert.Equal(new[] { 0, 1, _ApplicationBase.DefaultCalibration3, 42 }, Calibrations(sensor));
@@ -707,6 +740,8 @@ namespace Belvador.Tests
             Motion_RH_WaterDetectBase.SensorEdit(sensor, 5, 30, null, null, null, null, 50, 30, null, null, null, null, null);
             Assert.Equal(new[] { 5.0, 5.0 }, new[] { sensor.ReportInterval, sensor.ActiveStateInterval });
             Assert.Equal(new[] { 50.0, 50.0 }, new[] { Motion_RH_WaterDetectBase.GetHumidityMinThresh(sensor), Motion_RH_WaterDetectBase.GetHumidityMaxThresh(sensor) });
+            // The profile config 2 change of the first edit is still pending.
+            Sensors.AssertDirty(sensor, true, false, true, true);
         }
 
         [Fact]
@@ -757,7 +792,7 @@ namespace Belvador.Tests
 
             Assert.Equal(new[] { 720.0, 720.0 }, new[] { sensor.ReportInterval, sensor.ActiveStateInterval });
             // Both thresholds are clamped into the range the defaults give.
-            Assert.Equal(new long[] { 0x91, 0x91 }, new[] { sensor.MinimumThreshold, sensor.MaximumThreshold });
+            Assert.Equal(new long[] { 0x91, 0xC1 }, new[] { sensor.MinimumThreshold, sensor.MaximumThreshold });
             Assert.Equal(0x3C00011E, sensor.Hysteresis);
             Assert.Equal(new long[] { 0x281E140A, 0x50463C32, 1440, 0 }, Calibrations(sensor));
             Assert.Equal(new byte[] { 10, 20, 30, 40, 50, 60, 70, 80 }, new[] {
@@ -765,10 +800,10 @@ namespace Belvador.Tests
                 RadarPeopleCounterBase.GetCalibration2FirstByte(sensor), RadarPeopleCounterBase.GetCalibration2SecondByte(sensor), RadarPeopleCounterBase.GetCalibration2ThirdByte(sensor), RadarPeopleCounterBase.GetCalibration2FourthByte(sensor) });
             Sensors.AssertDirty(sensor, true, false, true, true);
 
-            RadarPeopleCounterBase.SensorEdit(sensor, null, 900, null, null, null, null, null, null, 5, null, null, null, null, null, null, null, null);
+            RadarPeopleCounterBase.SensorEdit(sensor, null, 900, 1.6, 1.8, null, null, null, null, 5, null, null, null, null, null, null, null, null);
             Assert.Equal(720, sensor.ActiveStateInterval);
+            Assert.Equal(new long[] { 160, 180 }, new[] { sensor.MinimumThreshold, sensor.MaximumThreshold });
             Assert.Equal(10, sensor.Calibration3);
-            Sensors.AssertDirty(sensor, true, false, false, true);
 
             // A maximum below the stored minimum goes 100 above it.
             sensor.MinimumThreshold = 200;
@@ -838,7 +873,8 @@ namespace Belvador.Tests
             Assert.Equal(60, TwoInputPulseCounterBase.GetReArmTime_channel1(sensor));
             Assert.Equal(0x0201003C, sensor.Calibration2);
             Assert.Equal(0, sensor.Recovery);
-            Sensors.AssertDirty(sensor, true, true, false, true);
+            // The first edit's profile config change is still pending.
+            Sensors.AssertDirty(sensor, true, true, true, true);
         }
     }
 }
