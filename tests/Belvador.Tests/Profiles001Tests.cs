@@ -556,7 +556,7 @@ namespace Belvador.Tests
             Assert.Equal(0, sensor.Recovery);
 
             // Once the sensor has taken the changes, an edit marks only its own block.
-            sensor.GeneralConfigDirty = sensor.GeneralConfig2Dirty = sensor.ProfileConfigDirty = sensor.ProfileConfig2Dirty = false;
+            Sensors.MarkSent(sensor);
             Pressure750PSIBase.SensorEdit(sensor, null, null, null, null, 1000, null, null, null);
             Assert.Equal(7500, sensor.MaximumThreshold);
             Sensors.AssertDirty(sensor, false, false, true, false);
@@ -680,7 +680,7 @@ namespace Belvador.Tests
             Assert.Equal(new long[] { 2000, 0, 0 }, new[] { sensor.MinimumThreshold, sensor.MaximumThreshold, sensor.Hysteresis });
 
             // Once the sensor has taken the changes, an edit marks only its own block.
-            sensor.ProfileConfigDirty = sensor.ProfileConfig2Dirty = false;
+            Sensors.MarkSent(sensor);
             SiteSurveyBase.SensorEdit(sensor, 300, null, null, null, null, null, null);
             Assert.Equal(240, sensor.Calibration1);
             Sensors.AssertDirty(sensor, false, false, false, true);

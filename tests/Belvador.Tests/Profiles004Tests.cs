@@ -110,7 +110,7 @@ namespace Belvador.Tests
             Assert.Equal(10, sensor.ActiveStateInterval);
 
             // Once the sensor has taken the changes, an edit marks only its own block.
-            sensor.GeneralConfigDirty = sensor.GeneralConfig2Dirty = sensor.ProfileConfigDirty = sensor.ProfileConfig2Dirty = false;
+            Sensors.MarkSent(sensor);
             AccelerometerTriggeredBase.SensorEdit(sensor, null, null, 0.01, null, null);
             Assert.Equal(0x811E, sensor.Calibration2);
             Sensors.AssertDirty(sensor, false, false, false, true);
@@ -234,7 +234,7 @@ namespace Belvador.Tests
             ResistiveBridgeMeterBase.SensorEdit(sensor, 20, null, null, null, null, null, null, null, null, null);
             Sensors.AssertDirty(sensor, true, false, false, false);
 
-            sensor.GeneralConfigDirty = false;
+            Sensors.MarkSent(sensor);
             ResistiveBridgeMeterBase.SensorEdit(sensor, null, null, null, null, null, null, null, null, -0.5, null);
             Assert.Equal(-50000, sensor.Calibration4);
             Sensors.AssertDirty(sensor, false, false, false, true);
@@ -457,7 +457,7 @@ namespace Belvador.Tests
             Sensors.AssertDirty(sensor, true, true, true, true);
 
             // Once the sensor has taken the changes, an edit marks only its own block.
-            sensor.GeneralConfigDirty = sensor.GeneralConfig2Dirty = sensor.ProfileConfigDirty = sensor.ProfileConfig2Dirty = false;
+            Sensors.MarkSent(sensor);
             HighResolution20mABase.SensorEdit(sensor, null, null, null, null, null, null, -1, -5, null);
             Assert.Equal((long)eAmpsPower.LowVoltage_3_6V_MeasureELO, sensor.Calibration3);
             Assert.Equal(0, sensor.Calibration4);
@@ -620,7 +620,7 @@ namespace Belvador.Tests
             Assert.Equal(10, sensor.Recovery);
 
             // Once the sensor has taken the changes, an edit marks only its own block.
-            sensor.GeneralConfigDirty = sensor.GeneralConfig2Dirty = sensor.ProfileConfigDirty = sensor.ProfileConfig2Dirty = false;
+            Sensors.MarkSent(sensor);
             LatchedDualControlBase.SensorEdit(sensor, 0.001, null, null, null, null, null, null);
             Assert.Equal(new[] { 0.017, 0.017 }, new[] { sensor.ReportInterval, sensor.ActiveStateInterval });
             Sensors.AssertDirty(sensor, true, false, false, false);

@@ -18,6 +18,14 @@ namespace Belvador.Tests
             };
         }
 
+        /// <summary>
+        /// Clears the four dirty flags, as when the sensor has taken the pending changes.
+        /// </summary>
+        public static void MarkSent(ISensor sensor)
+        {
+            sensor.GeneralConfigDirty = sensor.GeneralConfig2Dirty = sensor.ProfileConfigDirty = sensor.ProfileConfig2Dirty = false;
+        }
+
         public static void AssertDirty(ISensor sensor, bool general, bool general2, bool profile, bool profile2)
         {
             Xunit.Assert.Equal(new[] { general, general2, profile, profile2 },
