@@ -8,7 +8,7 @@ using Xunit;
 namespace Belvador.Tests
 {
     /// <summary>
-    /// The radio frame API of 002_Belvador. One class, so the tests that change GlobalAPN or
+    /// MSAPI, the radio frame API. One class, so the tests that change GlobalAPN or
     /// listen to Trace do not run at the same time.
     /// </summary>
     public class MsapiTests

@@ -6,7 +6,8 @@ using Xunit;
 namespace Belvador.Tests
 {
     /// <summary>
-    /// The profiles of 001_Belvador.
+    /// The profiles ActiveID, AdvancedVibration2, Attention, Control_1, LoggedMultiPulse,
+    /// PressureNPSI, Pressure750PSI and SiteSurvey.
     /// </summary>
     public class Profiles001Tests
     {

@@ -6,7 +6,9 @@ using Xunit;
 namespace Belvador.Tests
 {
     /// <summary>
-    /// The profiles of 004_Belvador.
+    /// The profiles Accelerometer, AccelerometerTriggered, ActiveID_REN, CurrentZeroToTwentyAmp,
+    /// FiveInputDryContact, HighResolution20mA, Humidity, LatchedDualControl, LN2Level,
+    /// Motion_RH_WaterDetect, RadarPeopleCounter, ResistiveBridgeMeter and TwoInputPulseCounter.
     /// </summary>
     public class Profiles004Tests
     {
