@@ -61,8 +61,8 @@ namespace Belvador {
                 if (o > 0 && r > 0) {
                     // Integer arithmetic: o*20470 is truncated by Calibration1 before the inverse
                     // step, so the new Calibration1 is approximately Calibration1*r/o. Example:
-                    // Calibration1 58743, observed 1000, actual 1100 gives o 510, r 561, d 177,
-                    // new value 64876.
+                    // Calibration1 58743, observed 1000, actual 1100 gives o 51000, r 56100,
+                    // d 17771, new value 64620.
                     var d = Convert.ToInt32((o * 20470) / sensor.Calibration1);
                     sensor.Calibration1 = (r * 20470) / d;
                     sensor.ProfileConfig2Dirty = sendSensorUpdate;
@@ -80,15 +80,12 @@ namespace Belvador {
                                                                 int? powerOptions,
                                                                 int? delayInMilliseconds,
                                                                 int? failedTransmissionsBeforeLinkMode) {
-            // Step 00
             var d = HighResolution20mABase.GetDefaults(new Version(sens.FirmwareVersion), sens.GenerationType);
-            //check if dirty
-            bool dirty0 = false;
-            bool dirty1 = false;
-            bool dirty2 = false;
-            bool dirty3 = false;
+            bool generalDirty = false;
+            bool general2Dirty = false;
+            bool profileDirty = false;
+            bool profile2Dirty = false;
 
-            // Step 1
             if (heartBeat != null) {
                 // Report interval is held between 0.017 and 720; if the aware interval exceeds it,
                 // the aware interval is lowered to match.
@@ -101,15 +98,14 @@ namespace Belvador {
                         sens.ActiveStateInterval = heartBeat ?? DefaultReportInterval;
                 }
                 sens.ReportInterval = heartBeat ?? DefaultReportInterval;
-                dirty0 = true;
+                generalDirty = true;
             }
 
-            // Step 2
             if (awareStateHeartBeat != null) {
                 if (awareStateHeartBeat < 0.017) awareStateHeartBeat = 0.017;
                 if (awareStateHeartBeat > 720) awareStateHeartBeat = 720;
                 if (heartBeat != null) {
-                    // Repeats the ordering rule against the clamped heartbeat from Step 1 so the
+                    // Repeats the ordering rule against the clamped heartbeat above so the
                     // aware interval never exceeds the report interval.
                     if (heartBeat < awareStateHeartBeat) awareStateHeartBeat = heartBeat;
                 } else {
@@ -117,18 +113,16 @@ namespace Belvador {
                         awareStateHeartBeat = sens.ReportInterval;
                 }
                 sens.ActiveStateInterval = awareStateHeartBeat ?? DefaultActiveStateInterval;
-                dirty0 = true;
+                generalDirty = true;
             }
 
-            // Step 3
             if (assessmentsPerHeartBeat != null) {
                 if (assessmentsPerHeartBeat < 1) assessmentsPerHeartBeat = 1;
                 if (assessmentsPerHeartBeat > 250) assessmentsPerHeartBeat = 250;
                 sens.MeasurementsPerTransmission = assessmentsPerHeartBeat ?? Convert.ToInt32(d["DefaultMeasurementsPerTransmission"]);
-                dirty3 = true;
+                profileDirty = true;
             }
 
-            // Step 4
             if (minimumThreshold != null) {
                 // Input is scaled by 1000 and clamped to the default threshold range 0 to 20000,
                 // so values above 20 are stored as 20000.
@@ -139,10 +133,9 @@ namespace Belvador {
                     min = Convert.ToInt64(d["DefaultMaximumThreshold"]);
 
                 sens.MinimumThreshold = min;
-                dirty3 = true;
+                profileDirty = true;
             }
 
-            // Step 5
             if (maximumThreshold != null) {
                 long max = Convert.ToInt64(maximumThreshold * 1000);
                 if (max < Convert.ToInt64(d["DefaultMinimumThreshold"]))
@@ -150,25 +143,22 @@ namespace Belvador {
                 if (max > Convert.ToInt64(d["DefaultMaximumThreshold"]))
                     max = Convert.ToInt64(d["DefaultMaximumThreshold"]);
                 sens.MaximumThreshold = max;
-                // Runs after MinimumThreshold may have been set in Step 4, so the maximum is never
+                // Runs after MinimumThreshold may have been set above, so the maximum is never
                 // left below the minimum when both are set here.
                 if (sens.MaximumThreshold < sens.MinimumThreshold)
                     sens.MaximumThreshold = sens.MinimumThreshold;
-                dirty3 = true;
+                profileDirty = true;
             }
 
-            // Step 6
             if (Hysteresis != null) {
                 if (Hysteresis < 0) Hysteresis = 0;
                 if (Hysteresis > 5) Hysteresis = 5;
                 // Hysteresis is clamped to 0 to 5 before scaling, so the stored value is 0 to
                 // 5000.
-                int test = Convert.ToInt32(Hysteresis * 1000);
-                sens.Hysteresis = test;
-                dirty3 = true;
+                sens.Hysteresis = Convert.ToInt32(Hysteresis * 1000);
+                profileDirty = true;
             }
 
-            // Step 7
             if (powerOptions != null) {
                 if (powerOptions < 0) powerOptions = 0;
                 // Out-of-range power options are clamped to 0 or 3, so every non-null input
@@ -177,20 +167,19 @@ namespace Belvador {
 
                 if (powerOptions == 0) {
                     sens.Calibration3 = (int)eAmpsPower.LowVoltage_3_6V_MeasureELO;
-                    dirty1 = true;
+                    profile2Dirty = true;
                 } else if (powerOptions == 1) {
                     sens.Calibration3 = (int)eAmpsPower.HighVoltage_10_30V_MeasureELO;
-                    dirty1 = true;
+                    profile2Dirty = true;
                 } else if (powerOptions == 2) {
                     sens.Calibration3 = (int)eAmpsPower.LowVoltage_3_6V_Internal4_20_mA;
-                    dirty1 = true;
+                    profile2Dirty = true;
                 } else if (powerOptions == 3) {
                     sens.Calibration3 = (int)eAmpsPower.HighVoltage_10_30V_Internal4_20_mA;
-                    dirty1 = true;
+                    profile2Dirty = true;
                 }
             }
 
-            // Step 8
             if (delayInMilliseconds != null) {
                 // Negative delays become 0 and delays above 30000 become 30000.
                 if (delayInMilliseconds < 0)
@@ -198,27 +187,23 @@ namespace Belvador {
                 else if (delayInMilliseconds > 30000)
                     sens.Calibration4 = 30000;
                 else
-                    sens.Calibration4 = delayInMilliseconds ?? Convert.ToInt64(d["DefaultDefaultCalibration4"]);
-                dirty1 = true;
+                    sens.Calibration4 = delayInMilliseconds ?? Convert.ToInt64(d["DefaultCalibration4"]);
+                profile2Dirty = true;
             }
 
-            // Step 9
             if (failedTransmissionsBeforeLinkMode != null) {
                 // Failed transmissions before link mode are held between 0 and 10.
                 if (failedTransmissionsBeforeLinkMode < 0) failedTransmissionsBeforeLinkMode = 0;
                 if (failedTransmissionsBeforeLinkMode > 10) failedTransmissionsBeforeLinkMode = 10;
                 sens.Recovery = failedTransmissionsBeforeLinkMode ?? DefaultRecovery;
-                dirty2 = true;
+                general2Dirty = true;
             }
 
-            // Clean up
-            sens.GeneralConfigDirty |= dirty0;
-            sens.GeneralConfig2Dirty |= dirty2;
-            sens.ProfileConfigDirty |= dirty3;
-            // Flags map crosswise: dirty1 (power option, delay) sets ProfileConfig2Dirty and
-            // dirty3 (measurements, thresholds, hysteresis) sets ProfileConfigDirty. Each flag is
-            // ORed, so a section left dirty by an earlier edit stays dirty.
-            sens.ProfileConfig2Dirty |= dirty1;
+            // Each flag is ORed, so a section left dirty by an earlier edit stays dirty.
+            sens.GeneralConfigDirty |= generalDirty;
+            sens.GeneralConfig2Dirty |= general2Dirty;
+            sens.ProfileConfigDirty |= profileDirty;
+            sens.ProfileConfig2Dirty |= profile2Dirty;
         }
 
         public static Int64 GetMinimumThreshold(Sensor sensor) {
