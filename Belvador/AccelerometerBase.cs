@@ -32,14 +32,14 @@ namespace Belvador
 			return result;
 		}
 		/// <summary>
-		/// The frame is a 0x74 command byte, the low 4 bytes of the little-endian sensor ID, then
-		/// 0x03. IDs above 32 bits are truncated.
+		/// The frame is the application command byte, the low 4 bytes of the little-endian sensor
+		/// ID, then 0x03. IDs above 32 bits are truncated.
 		/// </summary>
 		public static byte[] CalibrateFrame(long sensorID)
 		{
 			int DataSize = 6;
 			byte[] Data = new byte[DataSize];
-			Data[0] = 0x74;
+			Data[0] = MSAPI.CMD_APPCMD_REQUEST;
 			Array.Copy(BitConverter.GetBytes(sensorID), 0, Data, 1, 4);
 			Data[5] = 0x03;
 			return Data;

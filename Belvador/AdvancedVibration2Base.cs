@@ -72,7 +72,7 @@ namespace Belvador
 
 			byte[] ret = new byte[len];
 
-			ret[0] = 0x74;
+			ret[0] = MSAPI.CMD_APPCMD_REQUEST;
 			// The sensor ID is cut to 32 bits and written into bytes 1-4 in the platform byte
 			// order; any higher bits of the long are lost.
 			Array.Copy(BitConverter.GetBytes((uint)sensorID), 0, ret, 1, sizeof(uint));
@@ -89,7 +89,7 @@ namespace Belvador
 
 			byte[] ret = new byte[len];
 
-			ret[0] = 0x74;
+			ret[0] = MSAPI.CMD_APPCMD_REQUEST;
 			Array.Copy(BitConverter.GetBytes((uint)sensorID), 0, ret, 1, sizeof(uint));
 			ret[5] = 0x03;
 			// Convert.ToInt16 rounds temp to the nearest whole number, with halves going to the

@@ -208,10 +208,10 @@ namespace Belvador
         {
             List<byte[]> messageList = new List<byte[]>();
 
-            // Header frame: 't', sensor ID, 0xC8, 4-byte device ID, queue ID, flag byte,
-            // M/D/YY/H/M, packet count at 17, then 0xFF padding.
+            // Header frame: application command, sensor ID, 0xC8, 4-byte device ID, queue ID, flag
+            // byte, M/D/YY/H/M, packet count at 17, then 0xFF padding.
             byte[] headerMessage = new byte[22];
-            headerMessage[0] = 0x74; //Hex 't'
+            headerMessage[0] = MSAPI.CMD_APPCMD_REQUEST;
             Array.Copy(BitConverter.GetBytes(sensorID), 0, headerMessage, 1, 4);
             headerMessage[5] = 0xC8; //Header
             // Convert.ToUInt32 throws if deviceID is negative or above uint.MaxValue.
@@ -269,7 +269,7 @@ namespace Belvador
             for (int i = 0; i < commandList.Length; i++)
             {
                 byte[] textMessage = new byte[29];
-                textMessage[0] = 0x74; //Hex 't'
+                textMessage[0] = MSAPI.CMD_APPCMD_REQUEST;
                 Array.Copy(BitConverter.GetBytes(sensorID), 0, textMessage, 1, 4);
                 textMessage[5] = (byte)commandList[i];
                 textMessage[6] = Convert.ToByte(queID);

@@ -63,12 +63,12 @@ namespace Belvador
         /// <returns>Returns the command frame.</returns>
         public static byte[] ControlFrame(long sensorID, Int32 state1, Int32 state2, UInt16 time1, UInt16 time2, Int32 queueID)
         {
-            // Layout: 't', 4-byte sensor ID, type byte, two relay states, two 2-byte pulse times,
-            // queue ID = 13 bytes.
+            // Layout: application command, 4-byte sensor ID, type byte, two relay states, two 2-byte
+            // pulse times, queue ID = 13 bytes.
             int messageLength = 13;
 
             byte[] retVal = new byte[messageLength];
-            retVal[0] = 0x74; //Hex 't'
+            retVal[0] = MSAPI.CMD_APPCMD_REQUEST;
             // BitConverter is little-endian on the usual platforms, so this copies the low 4 bytes
             // of the 8-byte long; IDs above 32 bits are truncated.
             Array.Copy(BitConverter.GetBytes(sensorID), 0, retVal, 1, 4);

@@ -101,7 +101,7 @@ namespace Belvador
         /// <returns>Byte[] frame for calibrate command</returns>
         public static byte[] CalibrateFrame(Int64 sensorID, int acc, int oldVal, int newVal)
         {
-            // Uses the hub QueueID 255 with no cable, so the frame is always the 0x74 form.
+            // Uses the hub QueueID 255 with no cable, so the frame is always the application command form.
             return CalibrateFrame(sensorID, acc, oldVal, newVal, 255, null);
         }
 
@@ -126,7 +126,7 @@ namespace Belvador
                 if (acc == 3)
                 {
                     toSend = new Byte[10];
-                    toSend[0] = 0x74;
+                    toSend[0] = MSAPI.CMD_APPCMD_REQUEST;
                     Array.Copy(BitConverter.GetBytes(sensorID), 0, toSend, 1, 4);
                     toSend[5] = Convert.ToByte(acc);
                     Array.Copy(BitConverter.GetBytes(Convert.ToUInt16(oldVal)), 0, toSend, 6, 2);
@@ -137,7 +137,7 @@ namespace Belvador
                     // The short 6-byte form holds the command byte, the 4-byte sensor ID and the
                     // calibration selector.
                     toSend = new Byte[6];
-                    toSend[0] = 0x74;
+                    toSend[0] = MSAPI.CMD_APPCMD_REQUEST;
                     Array.Copy(BitConverter.GetBytes(sensorID), 0, toSend, 1, 4);
                     toSend[5] = Convert.ToByte(acc);
                 }

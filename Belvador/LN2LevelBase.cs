@@ -40,7 +40,7 @@ namespace Belvador
             int cmdSize = 1 + 4 + 1 + 4 + 4; //Type + ID + MID + Cap +Pct
             byte[] cmd = new byte[cmdSize];
 
-            cmd[0] = 0x74;
+            cmd[0] = MSAPI.CMD_APPCMD_REQUEST;
             // Only the low 4 bytes of the 8-byte long are copied, so the ID must fit in 32 bits.
             Array.Copy(BitConverter.GetBytes(sensorID), 0, cmd, 1, 4);
             cmd[5] = 0x04;

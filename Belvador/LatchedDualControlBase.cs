@@ -53,7 +53,7 @@ namespace Belvador
             int radiolength = 13;
             byte[] data = new byte[radiolength];
 
-            data[0] = 0x74;// Command to sensor
+            data[0] = MSAPI.CMD_APPCMD_REQUEST;
             Array.Copy(BitConverter.GetBytes(sensorID), 0, data, 1, 4);
             data[5] = 0x03;
             data[6] = (byte)state1;

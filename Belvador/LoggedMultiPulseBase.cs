@@ -70,7 +70,7 @@ namespace Belvador
         {
             var len = 8;
             byte[] returnValue = new byte[len];
-            returnValue[0] = (byte)0x74;
+            returnValue[0] = MSAPI.CMD_APPCMD_REQUEST;
             Array.Copy(BitConverter.GetBytes(sensorID), 0, returnValue, 1, 4);
             returnValue[5] = 3;
             return returnValue;

@@ -104,7 +104,7 @@ namespace Belvador
             {
                 var len = 8;
                 returnValue = new byte[len];
-                returnValue[0] = (byte)0x74;
+                returnValue[0] = MSAPI.CMD_APPCMD_REQUEST;
                 Array.Copy(BitConverter.GetBytes(sensorID), 0, returnValue, 1, 4);
                 // A zero actualValue selects a different command code from a non-zero one, 3
                 // versus 4 here and 5 versus 6 in the longer frame.
@@ -115,7 +115,7 @@ namespace Belvador
             {
                 var len = 11;
                 returnValue = new byte[len];
-                returnValue[0] = (byte)0x74;
+                returnValue[0] = MSAPI.CMD_APPCMD_REQUEST;
                 Array.Copy(BitConverter.GetBytes(sensorID), 0, returnValue, 1, 4);
                 returnValue[5] = (byte)(actualValue == 0 ? 5 : 6);
                 // The cast keeps only the low byte of queueID, so 256 is sent as 0.

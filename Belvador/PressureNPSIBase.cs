@@ -95,7 +95,7 @@ namespace Belvador
             {
                 var len = 8;
                 returnValue = new byte[len];
-                returnValue[0] = (byte)0x74;
+                returnValue[0] = MSAPI.CMD_APPCMD_REQUEST;
                 Array.Copy(BitConverter.GetBytes(sensorID), 0, returnValue, 1, 4);
                 returnValue[5] = (byte)(actualValue == 0 ? 3 : 4);
                 Array.Copy(BitConverter.GetBytes(Convert.ToInt16(actualValue)), 0, returnValue, 6, 2);
@@ -104,7 +104,7 @@ namespace Belvador
             {
                 var len = 11;
                 returnValue = new byte[len];
-                returnValue[0] = (byte)0x74;
+                returnValue[0] = MSAPI.CMD_APPCMD_REQUEST;
                 Array.Copy(BitConverter.GetBytes(sensorID), 0, returnValue, 1, 4);
                 returnValue[5] = (byte)(actualValue == 0 ? 5 : 6);
                 returnValue[6] = (byte)queueID;

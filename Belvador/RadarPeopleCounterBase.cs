@@ -59,7 +59,7 @@ namespace Belvador
             int radiolength = 6;
             byte[] data = new byte[radiolength];
 
-            data[0] = 0x74;// Command to sensor
+            data[0] = MSAPI.CMD_APPCMD_REQUEST;
             Array.Copy(BitConverter.GetBytes(sensorID), 0, data, 1, 4);
             data[5] = 0x03;
 

@@ -39,7 +39,7 @@ namespace Belvador
             int len = 6;
             byte[] frame = new byte[len];
 
-            frame[0] = 116; // cal command
+            frame[0] = MSAPI.CMD_APPCMD_REQUEST;
             // Only 4 of the 8 bytes of the Int64 are copied, so IDs above 32 bits lose their high
             // bytes in the frame.
             Array.Copy(BitConverter.GetBytes(sensorID), 0, frame, 1, 4);
