@@ -129,13 +129,13 @@ namespace Belvador
             if (timeToReArm != null)
             {
                 // The aware interval in minutes converted to seconds, the unit of the rearm time.
-                Double ms = sens.ActiveStateInterval * 60;
+                Double awareSeconds = sens.ActiveStateInterval * 60;
 
                 if (timeToReArm < 1)
                     timeToReArm = 1;
 
-                if (timeToReArm > ms)
-                    timeToReArm = (Int64)Convert.ToInt32(ms);
+                if (timeToReArm > awareSeconds)
+                    timeToReArm = Convert.ToInt32(awareSeconds);
 
                 // The 600 second cap is applied last, so the result is at most 600 and at most the
                 // aware interval in seconds.

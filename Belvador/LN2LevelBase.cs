@@ -25,11 +25,11 @@ namespace Belvador
         /// </summary>
         public static LN2LevelBase Create(int state, byte[] rawData)
         {
-            LN2LevelBase machine = new LN2LevelBase();
+            LN2LevelBase result = new LN2LevelBase();
             //Levels are sent in as 1/10th percentages
-            machine.Level = Convert.ToDouble(BitConverter.ToInt16(rawData, 0)) / 10;
-            machine.Capacitance = Convert.ToDouble(BitConverter.ToUInt32(rawData, 2));
-            return machine;
+            result.Level = Convert.ToDouble(BitConverter.ToInt16(rawData, 0)) / 10;
+            result.Capacitance = Convert.ToDouble(BitConverter.ToUInt32(rawData, 2));
+            return result;
         }
 
         /// <summary>
@@ -165,23 +165,23 @@ namespace Belvador
             {
                 // The level in hundredths of a percent is clamped to the default range, then
                 // packed into the upper 16 bits.
-                long testValue = Convert.ToInt32(((double?)minimumThreshold * 100));
-                if (testValue < Convert.ToInt64(defaults["DefaultMinimumThreshold"])) testValue = Convert.ToInt64(defaults["DefaultMinimumThreshold"]);
-                if (testValue > Convert.ToInt64(defaults["DefaultMaximumThreshold"])) testValue = Convert.ToInt64(defaults["DefaultMaximumThreshold"]);
-                testValue = (testValue << 16) + 60536;
+                long value = Convert.ToInt32(((double?)minimumThreshold * 100));
+                if (value < Convert.ToInt64(defaults["DefaultMinimumThreshold"])) value = Convert.ToInt64(defaults["DefaultMinimumThreshold"]);
+                if (value > Convert.ToInt64(defaults["DefaultMaximumThreshold"])) value = Convert.ToInt64(defaults["DefaultMaximumThreshold"]);
+                value = (value << 16) + 60536;
 
-                sens.MinimumThreshold = testValue;
+                sens.MinimumThreshold = value;
 
                 ProfileConfigEdited = true;
             }
             if (maximumThreshold != null)
             {
-                long testValue = Convert.ToInt32(((double?)maximumThreshold * 100));
-                if (testValue < Convert.ToInt64(defaults["DefaultMinimumThreshold"])) testValue = Convert.ToInt64(defaults["DefaultMinimumThreshold"]);
-                if (testValue > Convert.ToInt64(defaults["DefaultMaximumThreshold"])) testValue = Convert.ToInt64(defaults["DefaultMaximumThreshold"]);
-                testValue = (testValue << 16) + 15000;
+                long value = Convert.ToInt32(((double?)maximumThreshold * 100));
+                if (value < Convert.ToInt64(defaults["DefaultMinimumThreshold"])) value = Convert.ToInt64(defaults["DefaultMinimumThreshold"]);
+                if (value > Convert.ToInt64(defaults["DefaultMaximumThreshold"])) value = Convert.ToInt64(defaults["DefaultMaximumThreshold"]);
+                value = (value << 16) + 15000;
 
-                sens.MaximumThreshold = testValue;
+                sens.MaximumThreshold = value;
                 // A maximum threshold below the stored minimum is raised to the minimum, so the
                 // minimum must be set first. The minimum block therefore runs before this one.
                 if (sens.MaximumThreshold < sens.MinimumThreshold) sens.MaximumThreshold = sens.MinimumThreshold;
@@ -195,32 +195,32 @@ namespace Belvador
                 // bits. For example, 2.5 becomes 250 << 16 = 16384000.
                 if (Hysteresis > 5) Hysteresis = 5;
 
-                long testValue = Convert.ToInt32((double?)Hysteresis * 100) << 16;
-                sens.Hysteresis = testValue;
+                long value = Convert.ToInt32((double?)Hysteresis * 100) << 16;
+                sens.Hysteresis = value;
                 ProfileConfigEdited = true;
             }
             if (zeroCapacitance != null)
             {
-                long testValue = (long)zeroCapacitance;
+                long value = (long)zeroCapacitance;
                 if (zeroCapacitance < -50) zeroCapacitance = -50;
                 if (zeroCapacitance > 50) zeroCapacitance = 50;
-                sens.Calibration1 = testValue;
+                sens.Calibration1 = value;
                 ProfileConfig2Edited = true;
             }
             if (hundredCapacitance != null)
             {
-                long testValue = (long)hundredCapacitance;
+                long value = (long)hundredCapacitance;
                 if (hundredCapacitance < -50) hundredCapacitance = -50;
                 if (hundredCapacitance > 50) hundredCapacitance = 50;
-                sens.Calibration2 = testValue;
+                sens.Calibration2 = value;
                 ProfileConfig2Edited = true;
             }
             if (measurementDelay != null)
             {
                 if (measurementDelay < -50) measurementDelay = -50;
                 if (measurementDelay > 50) measurementDelay = 50;
-                long testValue = (long)measurementDelay;
-                sens.Calibration3 = testValue;
+                long value = (long)measurementDelay;
+                sens.Calibration3 = value;
                 ProfileConfig2Edited = true;
             }
 
@@ -230,7 +230,7 @@ namespace Belvador
             sens.GeneralConfig2Dirty |= GeneralConfig2Edited;
             sens.ProfileConfigDirty |= ProfileConfigEdited;
             sens.ProfileConfig2Dirty |= ProfileConfig2Edited;
-            #endregion Calc_TT33
+            #endregion Calc_LN2Level
         }
 
         public static long GetMinimumThreshold(BaseApplication.Sensor sensor)

@@ -268,7 +268,7 @@ namespace Belvador
             {
                 // Rearm time is capped by the aware interval, which may have just been changed
                 // above, and is stored in seconds: 2 minutes becomes 120.
-                Double hb = sens.ActiveStateInterval;
+                Double awareInterval = sens.ActiveStateInterval;
 
                 if (reArmTime < 0.017)
                     reArmTime = 0.017;
@@ -276,8 +276,8 @@ namespace Belvador
                 if (reArmTime > 720)
                     reArmTime = 720;
 
-                if (reArmTime > hb)
-                    reArmTime = hb;
+                if (reArmTime > awareInterval)
+                    reArmTime = awareInterval;
 
                 reArmTime = reArmTime * 60;
 
@@ -315,8 +315,8 @@ namespace Belvador
         public static void SetTemperatureAwareBuffer(ISensor sens, Double value)
         {
             value = value * 100;
-            Int32 minThresh = Convert.ToInt32(sens.Hysteresis & 0xFFFF0000);
-            sens.Hysteresis = minThresh | (Int32)value;
+            Int32 keptBits = Convert.ToInt32(sens.Hysteresis & 0xFFFF0000);
+            sens.Hysteresis = keptBits | (Int32)value;
         }
 
         public static Double GetTemperatureAwareBuffer(ISensor sens)
@@ -330,8 +330,8 @@ namespace Belvador
             value = value * 100;
             // Keeps the low temperature half and places the humidity buffer in the high half; 2.0
             // puts 200 in bits 16-31.
-            UInt32 minThresh = Convert.ToUInt32(sensor.Hysteresis) & 0xFFFF;
-            sensor.Hysteresis = minThresh | (UInt32)value << 16;
+            UInt32 keptBits = Convert.ToUInt32(sensor.Hysteresis) & 0xFFFF;
+            sensor.Hysteresis = keptBits | (UInt32)value << 16;
         }
 
         public static Double GetHumidityAwareBuffer(ISensor sensor)
@@ -347,10 +347,10 @@ namespace Belvador
         public static void SetTemperatureMinThresh(ISensor sens, Double value)
         {
             value = value * 100;
-            UInt32 maxThresh = Convert.ToUInt32(sens.MinimumThreshold & 0xFFFF0000);
+            UInt32 keptBits = Convert.ToUInt32(sens.MinimumThreshold & 0xFFFF0000);
             // The double is cast to Int16 then UInt16 so a negative value keeps its
             // two's-complement bits: -10.0 becomes -1000, stored as 0xFC18.
-            sens.MinimumThreshold = (UInt32)(maxThresh | (UInt16)(Int16)value);
+            sens.MinimumThreshold = (UInt32)(keptBits | (UInt16)(Int16)value);
         }
 
         public static Double GetTemperatureMinThresh(ISensor sens)
@@ -363,8 +363,8 @@ namespace Belvador
         public static void SetHumidityMinThresh(ISensor sensor, Double value)
         {
             value = value * 100;
-            UInt32 maxThresh = Convert.ToUInt32(sensor.MinimumThreshold) & 0xFFFF;
-            sensor.MinimumThreshold = maxThresh | (UInt32)value << 16;
+            UInt32 keptBits = Convert.ToUInt32(sensor.MinimumThreshold) & 0xFFFF;
+            sensor.MinimumThreshold = keptBits | (UInt32)value << 16;
         }
 
         public static Double GetHumidityMinThresh(ISensor sensor)
@@ -380,8 +380,8 @@ namespace Belvador
         public static void SetTemperatureMaxThresh(ISensor sens, Double value)
         {
             value = value * 100;
-            Int32 minThresh = Convert.ToInt32(sens.MaximumThreshold & 0xFFFF0000);
-            sens.MaximumThreshold = minThresh | (UInt16)(Int16)value;
+            Int32 keptBits = Convert.ToInt32(sens.MaximumThreshold & 0xFFFF0000);
+            sens.MaximumThreshold = keptBits | (UInt16)(Int16)value;
         }
 
         public static Double GetTemperatureMaxThresh(ISensor sens)
@@ -393,8 +393,8 @@ namespace Belvador
         public static void SetHumidityMaxThresh(ISensor sensor, Double value)
         {
             value = value * 100;
-            Int32 minThresh = Convert.ToInt32(sensor.MaximumThreshold) & 0xFFFF;
-            sensor.MaximumThreshold = (Int32)(minThresh | (Int32)value << 16);
+            Int32 keptBits = Convert.ToInt32(sensor.MaximumThreshold) & 0xFFFF;
+            sensor.MaximumThreshold = (Int32)(keptBits | (Int32)value << 16);
         }
 
         public static Double GetHumidityMaxThresh(ISensor sensor)
@@ -411,8 +411,8 @@ namespace Belvador
         public static void SetTemperatureOffset(ISensor sens, Double value)
         {
             value = value * 100;
-            Int32 minThresh = (Int32)(Convert.ToUInt32(sens.Calibration1) & 0xFFFFFF00);
-            sens.Calibration1 = (Int32)(minThresh | (Int32)(value) & 0xFF);
+            Int32 keptBits = (Int32)(Convert.ToUInt32(sens.Calibration1) & 0xFFFFFF00);
+            sens.Calibration1 = (Int32)(keptBits | (Int32)(value) & 0xFF);
         }
 
         public static Double GetTemperatureOffset(ISensor sens)
@@ -425,8 +425,8 @@ namespace Belvador
         public static void SetHumidityOffset(ISensor sensor, Double value)
         {
             value = value * 100;
-            Int32 minThresh = (Int32)(Convert.ToInt32(sensor.Calibration1) & 0xFFFF00FF);
-            sensor.Calibration1 = (Int32)(minThresh | (Int32)value << 8);
+            Int32 keptBits = (Int32)(Convert.ToInt32(sensor.Calibration1) & 0xFFFF00FF);
+            sensor.Calibration1 = (Int32)(keptBits | (Int32)value << 8);
         }
 
         public static Double GetHumidityOffset(ISensor sensor)
@@ -440,8 +440,8 @@ namespace Belvador
         /// </summary>
         public static void SetAwareOnWater(ISensor sens, Int32 value)
         {
-            UInt32 minThresh = (UInt32)sens.Calibration1 & 0xFF00FFFF;
-            sens.Calibration1 = (UInt32)(minThresh | (UInt32)((Byte)value) << 16);
+            UInt32 keptBits = (UInt32)sens.Calibration1 & 0xFF00FFFF;
+            sens.Calibration1 = (UInt32)(keptBits | (UInt32)((Byte)value) << 16);
         }
 
         public static Int32 GetAwareOnWater(ISensor sens)
@@ -456,9 +456,9 @@ namespace Belvador
         /// </summary>
         public static void SetRearmTime(ISensor sens, Int32 value)
         {
-            UInt32 minThresh = (UInt32)sens.Calibration2 & 0xFFFF0000;
+            UInt32 keptBits = (UInt32)sens.Calibration2 & 0xFFFF0000;
             // Rearm time is kept to 16 bits; 720 minutes is 43200 seconds, which fits.
-            sens.Calibration2 = Convert.ToUInt32(minThresh | (UInt16)value);
+            sens.Calibration2 = Convert.ToUInt32(keptBits | (UInt16)value);
         }
 
         public static Int32 GetRearmTime(ISensor sens)
@@ -469,8 +469,8 @@ namespace Belvador
 
         public static void SetAwareOnMotion(ISensor sens, Int32 value)
         {
-            UInt32 minThresh = (UInt32)sens.Calibration2 & 0xFF00FFFF;
-            sens.Calibration2 = (UInt32)(minThresh | (UInt32)((Byte)value) << 16);
+            UInt32 keptBits = (UInt32)sens.Calibration2 & 0xFF00FFFF;
+            sens.Calibration2 = (UInt32)(keptBits | (UInt32)((Byte)value) << 16);
         }
 
         public static Int32 GetAwareOnMotion(ISensor sens)
@@ -481,9 +481,9 @@ namespace Belvador
 
         public static void SetPIRSensitivity(ISensor sensor, Int32 value)
         {
-            UInt32 minThresh = (UInt32)(Convert.ToInt32(sensor.Calibration2) & 0xFFFFFF);
+            UInt32 keptBits = (UInt32)(Convert.ToInt32(sensor.Calibration2) & 0xFFFFFF);
             // Sensitivity goes in the top byte; 100 becomes 0x64000000.
-            sensor.Calibration2 = (UInt32)((Int32)minThresh | ((Int32)(value) & 0xFF) << 24);
+            sensor.Calibration2 = (UInt32)((Int32)keptBits | ((Int32)(value) & 0xFF) << 24);
         }
 
         public static Int32 GetPIRSensitivity(ISensor sensor)

@@ -8,7 +8,7 @@ using BaseApplication;
 
 namespace Belvador
 {
-    #region PressureNPSIBase
+    #region Pressure750PSIBase
     [StructLayout(LayoutKind.Sequential, Pack = 1, Size = 0)]
 
     public class Pressure750PSIBase : PressureNPSIBase

@@ -236,7 +236,7 @@ namespace Belvador
                 }
                 else
                 {
-                    sens.Calibration3 = stabilizationDelay ?? Convert.ToInt64(defaults["DefaultDefaultCalibration3"]);
+                    sens.Calibration3 = stabilizationDelay ?? Convert.ToInt64(defaults["DefaultCalibration3"]);
                     profileConfig2Dirty = true;
                 }
             }

@@ -178,26 +178,26 @@ namespace Belvador
             {
                 // Input is scaled by 100 and rounded to the nearest even number at halves.
                 // Convert.ToInt64 throws if the scaled value is outside the Int64 range.
-                long convert = Convert.ToInt64((minimumThreshold * 100));
-                if (convert < Convert.ToInt64(defaults["DefaultMinimumThreshold"]))
-                    convert = Convert.ToInt64(defaults["DefaultMinimumThreshold"]);
-                if (convert > Convert.ToInt64(defaults["DefaultMaximumThreshold"]))
-                    convert = Convert.ToInt64(defaults["DefaultMaximumThreshold"]);
+                long threshold = Convert.ToInt64((minimumThreshold * 100));
+                if (threshold < Convert.ToInt64(defaults["DefaultMinimumThreshold"]))
+                    threshold = Convert.ToInt64(defaults["DefaultMinimumThreshold"]);
+                if (threshold > Convert.ToInt64(defaults["DefaultMaximumThreshold"]))
+                    threshold = Convert.ToInt64(defaults["DefaultMaximumThreshold"]);
 
-                sens.MinimumThreshold = convert;
+                sens.MinimumThreshold = threshold;
 
                 profileConfigDirty = true;
             }
 
             if (maximumThreshold != null)
             {
-                long convert = Convert.ToInt64((maximumThreshold * 100));
-                if (convert < Convert.ToInt64(defaults["DefaultMinimumThreshold"]))
-                    convert = Convert.ToInt64(defaults["DefaultMinimumThreshold"]);
-                if (convert > Convert.ToInt64(defaults["DefaultMaximumThreshold"]))
-                    convert = Convert.ToInt64(defaults["DefaultMaximumThreshold"]);
+                long threshold = Convert.ToInt64((maximumThreshold * 100));
+                if (threshold < Convert.ToInt64(defaults["DefaultMinimumThreshold"]))
+                    threshold = Convert.ToInt64(defaults["DefaultMinimumThreshold"]);
+                if (threshold > Convert.ToInt64(defaults["DefaultMaximumThreshold"]))
+                    threshold = Convert.ToInt64(defaults["DefaultMaximumThreshold"]);
 
-                sens.MaximumThreshold = convert;
+                sens.MaximumThreshold = threshold;
 
                 // If the maximum is now below the stored minimum, it is set to the minimum plus
                 // 100. This can take it past the default maximum clamp.
@@ -385,8 +385,8 @@ namespace Belvador
 
         public static void SetCalibration1SecondByte(BaseApplication.Sensor sensor, byte value)
         {
-            uint returnHysteresis = (Convert.ToUInt32(sensor.Calibration1) & 0xFFFF00FF);
-            sensor.Calibration1 = (uint)(returnHysteresis | ((value & 0xFF) << 8));
+            uint returnCalibration1 = (Convert.ToUInt32(sensor.Calibration1) & 0xFFFF00FF);
+            sensor.Calibration1 = (uint)(returnCalibration1 | ((value & 0xFF) << 8));
         }
 
         public static byte GetCalibration1SecondByte(BaseApplication.Sensor sensor)
@@ -396,8 +396,8 @@ namespace Belvador
 
         public static void SetCalibration1ThirdByte(BaseApplication.Sensor sensor, byte value)
         {
-            uint returnHysteresis = (Convert.ToUInt32(sensor.Calibration1) & 0xFF00FFFF);
-            sensor.Calibration1 = (uint)(returnHysteresis | ((value & 0xFF) << 16));
+            uint returnCalibration1 = (Convert.ToUInt32(sensor.Calibration1) & 0xFF00FFFF);
+            sensor.Calibration1 = (uint)(returnCalibration1 | ((value & 0xFF) << 16));
         }
 
         public static byte GetCalibration1ThirdByte(BaseApplication.Sensor sensor)
@@ -407,8 +407,8 @@ namespace Belvador
 
         public static void SetCalibration1FourthByte(BaseApplication.Sensor sensor, byte value)
         {
-            uint returnHysteresis = ((Convert.ToUInt32(sensor.Calibration1) & 0x00FFFFFF));
-            sensor.Calibration1 = (uint)(returnHysteresis | ((value & 0xFF) << 24));
+            uint returnCalibration1 = ((Convert.ToUInt32(sensor.Calibration1) & 0x00FFFFFF));
+            sensor.Calibration1 = (uint)(returnCalibration1 | ((value & 0xFF) << 24));
         }
 
         public static byte GetCalibration1FourthByte(BaseApplication.Sensor sensor)
@@ -418,8 +418,8 @@ namespace Belvador
 
         public static void SetCalibration2FirstByte(BaseApplication.Sensor sensor, byte value)
         {
-            uint returnCalibration1 = (Convert.ToUInt32(sensor.Calibration2) & 0xFFFFFF00);
-            sensor.Calibration2 = returnCalibration1 | (uint)(value & 0xFF);
+            uint returnCalibration2 = (Convert.ToUInt32(sensor.Calibration2) & 0xFFFFFF00);
+            sensor.Calibration2 = returnCalibration2 | (uint)(value & 0xFF);
         }
 
         public static byte GetCalibration2FirstByte(BaseApplication.Sensor sensor)
@@ -429,8 +429,8 @@ namespace Belvador
 
         public static void SetCalibration2SecondByte(BaseApplication.Sensor sensor, byte value)
         {
-            uint returnHysteresis = (Convert.ToUInt32(sensor.Calibration2) & 0xFFFF00FF);
-            sensor.Calibration2 = (uint)(returnHysteresis | ((value & 0xFF) << 8));
+            uint returnCalibration2 = (Convert.ToUInt32(sensor.Calibration2) & 0xFFFF00FF);
+            sensor.Calibration2 = (uint)(returnCalibration2 | ((value & 0xFF) << 8));
         }
 
         public static byte GetCalibration2SecondByte(BaseApplication.Sensor sensor)
@@ -440,8 +440,8 @@ namespace Belvador
 
         public static void SetCalibration2ThirdByte(BaseApplication.Sensor sensor, byte value)
         {
-            uint returnHysteresis = (Convert.ToUInt32(sensor.Calibration2) & 0xFF00FFFF);
-            sensor.Calibration2 = (uint)(returnHysteresis | ((value & 0xFF) << 16));
+            uint returnCalibration2 = (Convert.ToUInt32(sensor.Calibration2) & 0xFF00FFFF);
+            sensor.Calibration2 = (uint)(returnCalibration2 | ((value & 0xFF) << 16));
         }
 
         public static byte GetCalibration2ThirdByte(BaseApplication.Sensor sensor)
@@ -451,8 +451,8 @@ namespace Belvador
 
         public static void SetCalibration2FourthByte(BaseApplication.Sensor sensor, byte value)
         {
-            uint returnHysteresis = ((Convert.ToUInt32(sensor.Calibration2) & 0x00FFFFFF));
-            sensor.Calibration2 = (uint)(returnHysteresis | ((value & 0xFF) << 24));
+            uint returnCalibration2 = ((Convert.ToUInt32(sensor.Calibration2) & 0x00FFFFFF));
+            sensor.Calibration2 = (uint)(returnCalibration2 | ((value & 0xFF) << 24));
         }
 
         public static byte GetCalibration2FourthByte(BaseApplication.Sensor sensor)
