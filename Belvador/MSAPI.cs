@@ -355,7 +355,7 @@ namespace Belvador
             switch (Command)
             {
                 case CMD_UPDATE_NETWORK_STATE:
-                    s += "Set Network State to " + NetworkStateDecode((Int32)(frame[CommandIndex + 1]));
+                    s += "Set Network State to " + NetworkStateDecode(frame[CommandIndex + 1]);
                     break;
 
                 case CMD_FORM_NETWORK_REQUEST:
@@ -591,12 +591,12 @@ namespace Belvador
                     {
                         UInt32 ldeviceID = BitConverter.ToUInt32(frame, CommandIndex + 1);
                         int sectorWr = frame[CommandIndex + 5];
-                        int istatus = (int)frame[CommandIndex + 6];
+                        int istatus = frame[CommandIndex + 6];
 
                         if (Command == CMD_WRITE_DATASECTOR_RESPONSE_CONNECTABLE)
                         {
-                            sectorWr = (int)frame[CommandIndex + 9];
-                            istatus = (int)frame[CommandIndex + 10];
+                            sectorWr = frame[CommandIndex + 9];
+                            istatus = frame[CommandIndex + 10];
                         }
 
                         s += "Write: Device: " + ldeviceID.ToString();
@@ -610,7 +610,7 @@ namespace Belvador
                         {
                             if (istatus == 0)
                             {
-                                OnWriteDataAck(Convert.ToInt64(ldeviceID), Convert.ToInt32(sectorWr));
+                                OnWriteDataAck(ldeviceID, sectorWr);
                             }
                         }
                         catch (Exception ex)
@@ -651,7 +651,7 @@ namespace Belvador
 
                         try
                         {
-                            OnACTLAck(lsensorID, System.Convert.ToInt32(frame[CommandIndex + 5 + cableIDLen].ToString()), ((frame[CommandIndex + 6 + cableIDLen].ToString() != "0") ? false : true), cableID, extraData);
+                            OnACTLAck(lsensorID, frame[CommandIndex + 5 + cableIDLen], frame[CommandIndex + 6 + cableIDLen] == 0, cableID, extraData);
                         }
                         catch (Exception ex)
                         {
@@ -705,7 +705,7 @@ namespace Belvador
 
                     try
                     {
-                        OnBootloaderAck(System.Convert.ToInt64(BitConverter.ToUInt32(frame, CommandIndex + 1)), frame[CommandIndex + 5], BitConverter.ToUInt16(frame, CommandIndex + 6), (int)frame[CommandIndex + 8]);
+                        OnBootloaderAck(System.Convert.ToInt64(BitConverter.ToUInt32(frame, CommandIndex + 1)), frame[CommandIndex + 5], BitConverter.ToUInt16(frame, CommandIndex + 6), frame[CommandIndex + 8]);
                     }
                     catch (Exception ex)
                     {
@@ -735,7 +735,7 @@ namespace Belvador
 
                     try
                     {
-                        OnSensorFirmwareTransferStatus(BitConverter.ToUInt32(frame, CommandIndex + 1), (int)frame[CommandIndex + 12]);
+                        OnSensorFirmwareTransferStatus(BitConverter.ToUInt32(frame, CommandIndex + 1), frame[CommandIndex + 12]);
                     }
                     catch (Exception ex)
                     {
@@ -985,8 +985,7 @@ namespace Belvador
             {
                 if (Command == CMD_DATA_MESSAGE_ADL)
                 {
-                    UInt32 lauthCred = BitConverter.ToUInt32(frame, CommandIndex + 9);
-                    return lauthCred;
+                    return BitConverter.ToUInt32(frame, CommandIndex + 9);
                 }
 
                 return UInt32.MinValue;
@@ -1034,8 +1033,7 @@ namespace Belvador
         {
             get
             {
-                byte[] lData = null;
-                lData = new byte[DataLength - 11];
+                byte[] lData = new byte[DataLength - 11];
                 Array.Copy(frame, CommandIndex + 12, lData, 0, lData.Length);
 
                 return lData;
