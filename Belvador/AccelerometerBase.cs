@@ -37,8 +37,7 @@ namespace Belvador
 		/// </summary>
 		public static byte[] CalibrateFrame(long sensorID)
 		{
-			int DataSize = 6;
-			byte[] Data = new byte[DataSize];
+			byte[] Data = new byte[6];
 			Data[0] = MSAPI.CMD_APPCMD_REQUEST;
 			Array.Copy(BitConverter.GetBytes(sensorID), 0, Data, 1, 4);
 			Data[5] = 0x03;

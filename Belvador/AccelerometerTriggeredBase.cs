@@ -29,7 +29,7 @@ namespace Belvador
 			// Bit 6 flags a detected force. For each axis a higher bit marks motion and the bit
 			// below it gives the sign: X uses bits 1 and 0, Y bits 3 and 2, Z bits 5 and 4. A set
 			// sign bit means -1.
-			if ((rawData[0] & (byte)64) == (byte)64)
+			if ((rawData[0] & 64) == 64)
 			{
 				result.ForceDetected = true;
 				// A byte of 0x43 sets bits 6, 1 and 0, giving X = -1, Y = 0 and Z = 0.

@@ -95,7 +95,7 @@ namespace Belvador
 			// Convert.ToInt16 rounds temp to the nearest whole number, with halves going to the
 			// even neighbour, and throws OverflowException outside -32768..32767. The value is
 			// written in the platform byte order, which is little-endian on .NET Framework.
-			Array.Copy(BitConverter.GetBytes((short)Convert.ToInt16(temp)), 0, ret, 6, sizeof(short));
+			Array.Copy(BitConverter.GetBytes(Convert.ToInt16(temp)), 0, ret, 6, sizeof(short));
 
 			return ret;
 		}
@@ -455,12 +455,12 @@ namespace Belvador
 
 		public static int GetDataMode(byte firstByte)
 		{
-			return (int)(firstByte >> 4);
+			return firstByte >> 4;
 		}
 
 		public static int GetVibrationMode(byte firstByte)
 		{
-			return (int)(firstByte & 0x0F);
+			return firstByte & 0x0F;
 		}
 
 		public static void SetVibrationHysteresis(BaseApplication.ISensor sens, int value)
@@ -563,13 +563,11 @@ namespace Belvador
 		public static void SetSampleRate(BaseApplication.ISensor sensor, int value)
 		{
 			uint newValue = (Convert.ToUInt32(sensor.Calibration1) & 0xFFFFFF00);
-			sensor.Calibration1 = (uint)(newValue | ((uint)value & 0xFF));
+			sensor.Calibration1 = newValue | ((uint)value & 0xFF);
 		}
 		public static int GetSampleRate(BaseApplication.ISensor sensor)
 		{
-			int value = (int)Convert.ToUInt32(sensor.Calibration1) & 0xFF;
-
-			return (value);
+			return (int)Convert.ToUInt32(sensor.Calibration1) & 0xFF;
 		}
 
 		public static void SetWindowFunction(BaseApplication.ISensor sensor, int value)
@@ -577,37 +575,31 @@ namespace Belvador
 			uint newValue = (Convert.ToUInt32(sensor.Calibration1) & 0xFFFF00FF);
 			// The value is not masked, so any value above 255 would spill into the vibration-mode
 			// byte; SensorEdit clamps it to 0..2.
-			sensor.Calibration1 = (uint)(newValue | ((uint)value << 8));
+			sensor.Calibration1 = newValue | ((uint)value << 8);
 		}
 		public static int GetWindowFunction(BaseApplication.ISensor sensor)
 		{
-			int value = (int)(Convert.ToUInt32(sensor.Calibration1) & 0xFF00) >> 8;
-
-			return (value);
+			return (int)(Convert.ToUInt32(sensor.Calibration1) & 0xFF00) >> 8;
 		}
 
 		public static void SetVibrationMode(BaseApplication.ISensor sensor, int value)
 		{
 			uint newValue = (Convert.ToUInt32(sensor.Calibration1) & 0xFF00FFFF);
-			sensor.Calibration1 = (uint)(newValue | ((uint)value << 16));
+			sensor.Calibration1 = newValue | ((uint)value << 16);
 		}
 		public static int GetVibrationMode(BaseApplication.ISensor sensor)
 		{
-			int value = (int)(Convert.ToUInt32(sensor.Calibration1) & 0x00ff0000) >> 16;
-
-			return (value);
+			return (int)(Convert.ToUInt32(sensor.Calibration1) & 0x00ff0000) >> 16;
 		}
 
 		public static void SetAccelerometerRange(BaseApplication.ISensor sensor, int value)
 		{
 			uint newValue = (Convert.ToUInt32(sensor.Calibration1) & 0x00FFFFFF);
-			sensor.Calibration1 = (uint)(newValue | ((uint)value << 24));
+			sensor.Calibration1 = newValue | ((uint)value << 24);
 		}
 		public static int GetAccelerometerRange(BaseApplication.ISensor sensor)
 		{
-			int value = (int)((Convert.ToUInt32(sensor.Calibration1) & 0xFF000000) >> 24);
-
-			return (value);
+			return (int)((Convert.ToUInt32(sensor.Calibration1) & 0xFF000000) >> 24);
 		}
 
 		public static void SetMeasurementInterval(BaseApplication.ISensor sens, double value)
@@ -619,8 +611,7 @@ namespace Belvador
 		}
 		public static int GetMeasurementInterval(BaseApplication.ISensor sens)
 		{
-			int measurementInterval=Convert.ToInt32(sens.Calibration2 & 0x0000ffff);
-			return (measurementInterval);
+			return Convert.ToInt32(sens.Calibration2 & 0x0000ffff);
 		}
 
 
@@ -653,25 +644,21 @@ namespace Belvador
 		public static void SetPowerMode(BaseApplication.ISensor sensor, int value)
 		{
 			uint newValue = (Convert.ToUInt32(sensor.Calibration3) & 0xFF00FFFF);
-			sensor.Calibration3 = (uint)(newValue | ((uint)value << 16));
+			sensor.Calibration3 = newValue | ((uint)value << 16);
 		}
 		public static int GetPowerMode(BaseApplication.ISensor sensor)
 		{
-			int value = (int)(Convert.ToUInt32(sensor.Calibration3) & 0x00ff0000) >> 16;
-
-			return (value);
+			return (int)(Convert.ToUInt32(sensor.Calibration3) & 0x00ff0000) >> 16;
 		}
 
 		public static void SetDataMode(BaseApplication.ISensor sensor, int value)
 		{
 			uint newValue = (Convert.ToUInt32(sensor.Calibration3) & 0x00FFFFFF);
-			sensor.Calibration3 = (uint)(newValue | ((uint)value << 24));
+			sensor.Calibration3 = newValue | ((uint)value << 24);
 		}
 		public static int GetDataMode(BaseApplication.ISensor sensor)
 		{
-			int value = (int)((Convert.ToUInt32(sensor.Calibration3) & 0xFF000000) >> 24);
-
-			return (value);
+			return (int)((Convert.ToUInt32(sensor.Calibration3) & 0xFF000000) >> 24);
 		}
 
 		/// <summary>
@@ -681,49 +668,41 @@ namespace Belvador
 		public static void SetBitRate(BaseApplication.ISensor sensor, int value)
 		{
 			uint newValue = (Convert.ToUInt32(sensor.Calibration4) & 0xFFFFFF00);
-			sensor.Calibration4 = (uint)(newValue | ((uint)value & 0xFF));
+			sensor.Calibration4 = newValue | ((uint)value & 0xFF);
 		}
 		public static int GetBitRate(BaseApplication.ISensor sensor)
 		{
-			int value = (int)Convert.ToUInt32(sensor.Calibration4) & 0xFF;
-
-			return value;
+			return (int)Convert.ToUInt32(sensor.Calibration4) & 0xFF;
 		}
 
 		public static void SetFIFOSize(BaseApplication.ISensor sensor, int value)
 		{
 			uint newValue = (Convert.ToUInt32(sensor.Calibration4) & 0xFFFF00FF);
-			sensor.Calibration4 = (uint)(newValue | ((uint)value << 8));
+			sensor.Calibration4 = newValue | ((uint)value << 8);
 		}
 		public static int GetFIFOSize(BaseApplication.ISensor sensor)
 		{
-			int value = (int)(Convert.ToUInt32(sensor.Calibration4) & 0xFF00) >> 8;
-
-			return (value);
+			return (int)(Convert.ToUInt32(sensor.Calibration4) & 0xFF00) >> 8;
 		}
 
 		public static void SetReadSize(BaseApplication.ISensor sensor, int value)
 		{
 			uint newValue = (Convert.ToUInt32(sensor.Calibration4) & 0xFF00FFFF);
-			sensor.Calibration4 = (uint)(newValue | ((uint)value << 16));
+			sensor.Calibration4 = newValue | ((uint)value << 16);
 		}
 		public static int GetReadSize(BaseApplication.ISensor sensor)
 		{
-			int value = (int)(Convert.ToUInt32(sensor.Calibration4) & 0x00ff0000) >> 16;
-
-			return (value);
+			return (int)(Convert.ToUInt32(sensor.Calibration4) & 0x00ff0000) >> 16;
 		}
 
 		public static void SetCompensator(BaseApplication.ISensor sensor, int value)
 		{
 			uint newValue = (Convert.ToUInt32(sensor.Calibration4) & 0x00FFFFFF);
-			sensor.Calibration4 = (uint)(newValue | ((uint)value << 24));
+			sensor.Calibration4 = newValue | ((uint)value << 24);
 		}
 		public static int GetCompensator(BaseApplication.ISensor sensor)
 		{
-			int value = (int)((Convert.ToUInt32(sensor.Calibration4) & 0xFF000000) >> 24);
-
-			return (value);
+			return (int)((Convert.ToUInt32(sensor.Calibration4) & 0xFF000000) >> 24);
 		}
 
 		/// <summary>

@@ -51,7 +51,7 @@ namespace Belvador
         {
             Dictionary<string, object> defaults = _ApplicationBase.GetDefaults(version, platform);
 
-            defaults["DefaultRecovery"] = Convert.ToInt32(10);
+            defaults["DefaultRecovery"] = 10;
             defaults["DefaultHysteresis"] = Convert.ToInt64(60);
             defaults["DefaultMinimumThreshold"] = Convert.ToInt64(0x00000004);
             defaults["DefaultMaximumThreshold"] = Convert.ToInt64(0xFFFFFFFF);
@@ -115,14 +115,9 @@ namespace Belvador
             //  0-XXXXXXXX, 0-XXXXXXXX
             if (alarmTime != null && snoozeTime != null)
             {
-                long o = 0;
-                long t;
-
                 // For example, snooze 10 min = 600 = 0x0258 and alarm 2 min = 120 = 0x0078, giving
                 // 0x02580078.
-                o = ((long)(snoozeTime * 60)) << 16;
-                t = o + (long)(alarmTime * 60);
-                sens.Calibration1 = t;
+                sens.Calibration1 = ((long)(snoozeTime * 60) << 16) + (long)(alarmTime * 60);
                 updateProfile2 = true;
             }
 
@@ -222,14 +217,14 @@ namespace Belvador
             // Flag byte bits: 7 = notification, 3 = backlight, 2 = LED, 1 = buzzer, 0 = scroll.
             // Each is added once, so the sum equals OR.
             if (isNotification == true)
-                headerMessage[11] += (byte)128;
+                headerMessage[11] += 128;
 
             if (backlight == true) //8
-                headerMessage[11] += (byte)0x08;
+                headerMessage[11] += 0x08;
             if (led == true) //4
-                headerMessage[11] += (byte)0x04;
+                headerMessage[11] += 0x04;
             if (buzzer == true) //2
-                headerMessage[11] += (byte)0x02;
+                headerMessage[11] += 0x02;
             if (scroll == true) //1
                 headerMessage[11]++;
 
@@ -287,7 +282,7 @@ namespace Belvador
                     for (int j = (lines[i].Length + 7); j < 29; j++)
                     {
                         //Invisable char
-                        textMessage[j] = Convert.ToByte(162);
+                        textMessage[j] = 162;
                     }
                 }
 

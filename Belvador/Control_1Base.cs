@@ -44,8 +44,8 @@ namespace Belvador
             Control_1Base t = new Control_1Base();
             // Only bits 0 and 1 of the first byte are read; any other bits are ignored, and an
             // empty rawData throws.
-            t.RelayState1 = ((rawData[0] & 0x01) == 0) ? false : true;
-            t.RelayState2 = ((rawData[0] & 0x02) == 0) ? false : true;
+            t.RelayState1 = (rawData[0] & 0x01) != 0;
+            t.RelayState2 = (rawData[0] & 0x02) != 0;
 
             return t;
         }
@@ -65,9 +65,7 @@ namespace Belvador
         {
             // Layout: application command, 4-byte sensor ID, type byte, two relay states, two 2-byte
             // pulse times, queue ID = 13 bytes.
-            int messageLength = 13;
-
-            byte[] retVal = new byte[messageLength];
+            byte[] retVal = new byte[13];
             retVal[0] = MSAPI.CMD_APPCMD_REQUEST;
             // BitConverter is little-endian on the usual platforms, so this copies the low 4 bytes
             // of the 8-byte long; IDs above 32 bits are truncated.
@@ -95,7 +93,7 @@ namespace Belvador
         {
             Dictionary<string, object> defaults = _ApplicationBase.GetDefaults(version, platform);
 
-            defaults["DefaultTransmitIntervalLink"] = Convert.ToInt32((version < new Version("2.5.2.0")) ? 101 : 1);
+            defaults["DefaultTransmitIntervalLink"] = (version < new Version("2.5.2.0")) ? 101 : 1;
             defaults["DefaultHysteresis"] = Convert.ToInt64(60);
             defaults["DefaultCalibration1"] = Convert.ToInt64(0);
 			defaults["DefaultCalibration2"] = Convert.ToInt64(0);
@@ -261,7 +259,7 @@ namespace Belvador
             }
             if (defaultStateRelay1 != null)
             {
-                if (((bool)defaultStateRelay1) == true) sens.Calibration1 = 0x00000001;
+                if (defaultStateRelay1 == true) sens.Calibration1 = 0x00000001;
                 else sens.Calibration1 = 0x00000000;
                 updateProfile2 = true;
             }
@@ -274,7 +272,7 @@ namespace Belvador
             }
             if (defaultStateRelay2 != null)
             {
-                if (((bool)defaultStateRelay2) == true) sens.Calibration2 = 0x00000001;
+                if (defaultStateRelay2 == true) sens.Calibration2 = 0x00000001;
                 else sens.Calibration2 = 0x00000000;
                 updateProfile2 = true;
             }

@@ -152,7 +152,7 @@ namespace Belvador
                     toSend[0] = 0x86; // MP+1; where M = Cat# = 8; P = port number = 2
                     Array.Copy(BitConverter.GetBytes(sensorID), 0, toSend, 1, 4);
                     Array.Copy(BitConverter.GetBytes((long)cableID), 0, toSend, 5, 4);
-                    toSend[9] = Convert.ToByte(4);
+                    toSend[9] = 4;
                     // The cast keeps only the low byte of queueID.
                     toSend[10] = (byte)queueID;
                     Array.Copy(BitConverter.GetBytes(Convert.ToUInt16(oldVal)), 0, toSend, 11, 2);
@@ -381,7 +381,7 @@ namespace Belvador
                 if (assessmentsPerHeartBeat < 1) assessmentsPerHeartBeat = 1;
                 if (assessmentsPerHeartBeat > 250) assessmentsPerHeartBeat = 250;
                 // After the non-null check the fallback to the default is never reached.
-                sens.MeasurementsPerTransmission = (int)(assessmentsPerHeartBeat ?? Convert.ToInt32(defaults["DefaultMeasurementsPerTransmission"]));
+                sens.MeasurementsPerTransmission = assessmentsPerHeartBeat ?? Convert.ToInt32(defaults["DefaultMeasurementsPerTransmission"]);
                 profileDirty = true;
                 #endregion
             }
@@ -558,8 +558,7 @@ namespace Belvador
         }
         public static Int32 GetCalVal1Upper(BaseApplication.ISensor sensor)
         {
-            Int32 retVal = (Int32)(sensor.Calibration1 >> 16);
-            return retVal;
+            return (Int32)(sensor.Calibration1 >> 16);
         }
         public static void SetCalVal1Lower(BaseApplication.ISensor sensor, Int32 value)
         {
@@ -569,8 +568,7 @@ namespace Belvador
         }
         public static Int32 GetCalVal1Lower(BaseApplication.ISensor sensor)
         {
-            Int32 retVal = (Int32)(sensor.Calibration1 & 0x0000FFFF);
-            return retVal;
+            return (Int32)(sensor.Calibration1 & 0x0000FFFF);
         }
         public static void SetCalVal3FourthByte(BaseApplication.ISensor sensor, short value)
         {

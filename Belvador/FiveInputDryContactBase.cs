@@ -55,13 +55,13 @@ namespace Belvador
             Dictionary<String, Object> values = _ApplicationBase.GetDefaults(version, platform);
 
             //Override defaults
-            values["DefaultHysteresis"] = Convert.ToInt32((0));
-            values["DefaultMinimumThreshold"] = Convert.ToInt32((0));
-            values["DefaultMaximumThreshold"] = Convert.ToInt32((0));
-            values["DefaultCalibration1"] = Convert.ToInt32((0));
-            values["DefaultCalibration2"] = Convert.ToInt32((0));
-            values["DefaultCalibration3"] = Convert.ToInt32((1));
-            values["DefaultCalibration4"] = Convert.ToInt32((150)); // Debounce time
+            values["DefaultHysteresis"] = 0;
+            values["DefaultMinimumThreshold"] = 0;
+            values["DefaultMaximumThreshold"] = 0;
+            values["DefaultCalibration1"] = 0;
+            values["DefaultCalibration2"] = 0;
+            values["DefaultCalibration3"] = 1;
+            values["DefaultCalibration4"] = 150; // Debounce time
 
             return values;
         }
@@ -96,9 +96,9 @@ namespace Belvador
                         awareStateHeartBeat = heartBeat;
                 }
                 else if (heartBeat < sens.ActiveStateInterval)
-                    sens.ActiveStateInterval = (Double)(heartBeat ?? _ApplicationBase.DefaultReportInterval);
+                    sens.ActiveStateInterval = heartBeat ?? _ApplicationBase.DefaultReportInterval;
 
-                sens.ReportInterval = (Double)(heartBeat ?? _ApplicationBase.DefaultReportInterval);
+                sens.ReportInterval = heartBeat ?? _ApplicationBase.DefaultReportInterval;
 
                 isGeneralConfigDirty = true;
             }
@@ -121,7 +121,7 @@ namespace Belvador
                 else if (sens.ReportInterval < awareStateHeartBeat)
                     awareStateHeartBeat = sens.ReportInterval;
 
-                sens.ActiveStateInterval = (Double)(awareStateHeartBeat ?? _ApplicationBase.DefaultActiveStateInterval);
+                sens.ActiveStateInterval = awareStateHeartBeat ?? _ApplicationBase.DefaultActiveStateInterval;
 
                 isGeneralConfigDirty = true;
             }
@@ -142,7 +142,7 @@ namespace Belvador
                 if (timeToReArm > 600)
                     timeToReArm = 600;
 
-                sens.Calibration3 = (Int64)(timeToReArm ?? 1);
+                sens.Calibration3 = timeToReArm ?? 1;
 
                 isProfileConfig2Dirty = true;
             }
@@ -157,7 +157,7 @@ namespace Belvador
                 if (debounceResponseTime > 10000)
                     debounceResponseTime = 10000;
 
-                sens.Calibration4 = (Int64)(debounceResponseTime ?? 150);
+                sens.Calibration4 = debounceResponseTime ?? 150;
 
                 isProfileConfig2Dirty = true;
             }
@@ -210,7 +210,7 @@ namespace Belvador
                 if (failedTransmissionsBeforeLinkMode > 10)
                     failedTransmissionsBeforeLinkMode = 10;
 
-                sens.Recovery = (Int32)(failedTransmissionsBeforeLinkMode ?? _ApplicationBase.DefaultRecovery);
+                sens.Recovery = failedTransmissionsBeforeLinkMode ?? _ApplicationBase.DefaultRecovery;
 
                 isGeneralConfig2Dirty = true;
             }

@@ -32,11 +32,10 @@ namespace Belvador
 		}
 		public static double CalcHumidity(double humidityTicks, double temperatureC)
 		{
-			double humT = humidityTicks;
 			// Humidity is a quadratic in the raw count: 1000 ticks gives 40.5 - 2.8 - 4 = 33.7
 			// before the temperature correction.
-			double humidity = ((-0.0000028 * Math.Pow(humT, 2)) + (0.0405 * humT)) - 4;
-			double humidity2 = (((temperatureC - 25) * (0.01 + (0.00008 * humT))) + humidity);
+			double humidity = ((-0.0000028 * Math.Pow(humidityTicks, 2)) + (0.0405 * humidityTicks)) - 4;
+			double humidity2 = (((temperatureC - 25) * (0.01 + (0.00008 * humidityTicks))) + humidity);
 			if (humidity2 > 100)
 				humidity2 = 100;
 			// The result is clamped to the range 0.1 to 100, so it is never reported as zero or

@@ -133,9 +133,9 @@ namespace Belvador
                 // below. When only the heartbeat is supplied, the stored active interval is
                 // lowered to match it.
                 if (awareStateHeartBeat != null) { if (heartBeat < awareStateHeartBeat) awareStateHeartBeat = heartBeat; } //HeartBeat can never be less than Aware
-                else if (heartBeat < sens.ActiveStateInterval) sens.ActiveStateInterval = (double)(heartBeat ?? DefaultReportInterval); //HeartBeat can never be less than Aware
+                else if (heartBeat < sens.ActiveStateInterval) sens.ActiveStateInterval = heartBeat ?? DefaultReportInterval; //HeartBeat can never be less than Aware
 
-                sens.ReportInterval = (double)(heartBeat ?? DefaultReportInterval);
+                sens.ReportInterval = heartBeat ?? DefaultReportInterval;
 
                 GeneralConfigEdited = true;
             }
@@ -147,7 +147,7 @@ namespace Belvador
                 if (heartBeat != null) { if (heartBeat < awareStateHeartBeat) awareStateHeartBeat = heartBeat; } //HeartBeat can never be less than Aware
                 else if (sens.ReportInterval < awareStateHeartBeat) awareStateHeartBeat = sens.ReportInterval; //Sensor.HeartBeat can never be less than Aware
 
-                sens.ActiveStateInterval = (double)(awareStateHeartBeat ?? DefaultActiveStateInterval);
+                sens.ActiveStateInterval = awareStateHeartBeat ?? DefaultActiveStateInterval;
 
                 GeneralConfigEdited = true;
             }
@@ -157,7 +157,7 @@ namespace Belvador
                 if (assessmentsPerHeartBeat < 1) assessmentsPerHeartBeat = 1;
                 if (assessmentsPerHeartBeat > 250) assessmentsPerHeartBeat = 250;
 
-                sens.MeasurementsPerTransmission = (int)(assessmentsPerHeartBeat ?? Convert.ToInt32(defaults["DefaultMeasurementsPerTransmission"]));
+                sens.MeasurementsPerTransmission = assessmentsPerHeartBeat ?? Convert.ToInt32(defaults["DefaultMeasurementsPerTransmission"]);
 
                 ProfileConfigEdited = true;
             }
@@ -165,7 +165,7 @@ namespace Belvador
             {
                 // The level in hundredths of a percent is clamped to the default range, then
                 // packed into the upper 16 bits.
-                long value = Convert.ToInt32(((double?)minimumThreshold * 100));
+                long value = Convert.ToInt32(minimumThreshold * 100);
                 if (value < Convert.ToInt64(defaults["DefaultMinimumThreshold"])) value = Convert.ToInt64(defaults["DefaultMinimumThreshold"]);
                 if (value > Convert.ToInt64(defaults["DefaultMaximumThreshold"])) value = Convert.ToInt64(defaults["DefaultMaximumThreshold"]);
                 value = (value << 16) + 60536;
@@ -176,7 +176,7 @@ namespace Belvador
             }
             if (maximumThreshold != null)
             {
-                long value = Convert.ToInt32(((double?)maximumThreshold * 100));
+                long value = Convert.ToInt32(maximumThreshold * 100);
                 if (value < Convert.ToInt64(defaults["DefaultMinimumThreshold"])) value = Convert.ToInt64(defaults["DefaultMinimumThreshold"]);
                 if (value > Convert.ToInt64(defaults["DefaultMaximumThreshold"])) value = Convert.ToInt64(defaults["DefaultMaximumThreshold"]);
                 value = (value << 16) + 15000;
@@ -195,8 +195,7 @@ namespace Belvador
                 // bits. For example, 2.5 becomes 250 << 16 = 16384000.
                 if (Hysteresis > 5) Hysteresis = 5;
 
-                long value = Convert.ToInt32((double?)Hysteresis * 100) << 16;
-                sens.Hysteresis = value;
+                sens.Hysteresis = Convert.ToInt32(Hysteresis * 100) << 16;
                 ProfileConfigEdited = true;
             }
             if (zeroCapacitance != null)

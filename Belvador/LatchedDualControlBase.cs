@@ -38,8 +38,8 @@ namespace Belvador
         {
             LatchedDualControlBase data = new LatchedDualControlBase();
             // Bit 0 of the first byte is relay 1 and bit 1 is relay 2. Any other bits are ignored.
-            data.RelayState1 = ((rawData[0] & (int)(Math.Pow(2, 0))) == 0 ? 0 : 1) == 1;
-            data.RelayState2 = ((rawData[0] & (int)(Math.Pow(2, 1))) == 0 ? 0 : 1) == 1;
+            data.RelayState1 = (rawData[0] & 0x01) != 0;
+            data.RelayState2 = (rawData[0] & 0x02) != 0;
             return data;
         }
 
@@ -50,8 +50,7 @@ namespace Belvador
         /// </summary>
         public static byte[] ControlFrame(long sensorID, int state1, int state2, ushort time1, ushort time2, int queueID)
         {
-            int radiolength = 13;
-            byte[] data = new byte[radiolength];
+            byte[] data = new byte[13];
 
             data[0] = MSAPI.CMD_APPCMD_REQUEST;
             Array.Copy(BitConverter.GetBytes(sensorID), 0, data, 1, 4);
@@ -86,7 +85,7 @@ namespace Belvador
         public static new Dictionary<string, object> GetDefaults(Version version, string platform)
         {
             Dictionary<string, object> defaults = _ApplicationBase.GetDefaults(version, platform);
-            defaults["DefaultTransmitIntervalLink"] = (version < new Version("2.5.2.0") ? Convert.ToInt32((byte)101) : Convert.ToInt32((byte)5));
+            defaults["DefaultTransmitIntervalLink"] = (version < new Version("2.5.2.0") ? 101 : 5);
             defaults["DefaultMaximumThreshold"] = (long)1;
             defaults["DefaultHysteresis"] = (long)60;
             defaults["DefaultCalibration1"] = (long)0;
@@ -222,17 +221,17 @@ namespace Belvador
                 // The poll interval is clamped to 5 to 720 minutes and stored in seconds. Example:
                 // 10 minutes gives a Hysteresis of 600.
                 if ((double)pollInterval < 5)
-                    pollInterval = (double)5;
+                    pollInterval = 5;
 
                 if ((double)pollInterval > 720.0)
-                    pollInterval = (double)720;
+                    pollInterval = 720;
 
                 // This compares against the ReportInterval after any heartbeat update above, so
                 // the heartbeat must be applied first. Poll interval is capped at the heartbeat.
                 if (sens.ReportInterval < (double)pollInterval)//check if the heartbeat is less than the polling interval
                     sens.Hysteresis = Convert.ToInt64(sens.ReportInterval*60);//if so then set hysteresis to the same value as the heartbeat for continuous counting
                 else
-                    sens.Hysteresis = Convert.ToInt64((double)pollInterval*(double)60);
+                    sens.Hysteresis = Convert.ToInt64((double)pollInterval * 60);
 
                 profileConfigDirty = true;
             }

@@ -1,13 +1,11 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 using System.Text;
 
 namespace Belvador
 {
 	#region LoggedMultiPulseBase
-	[StructLayout(LayoutKind.Sequential, Pack = 1, Size = 0)]
 	public class LoggedMultiPulseBase : _ApplicationBase
 	{
 		public static new long BelvadorApplicationID { get { return 80L; } }
@@ -53,10 +51,10 @@ namespace Belvador
 
 			// Four little-endian 16-bit counters at byte offsets 0, 2, 4 and 6. rawData needs at
 			// least eight bytes, and each count ranges 0..65535.
-			returnSensorMessage.Count1 = (int)BitConverter.ToUInt16(rawData, 0);
-			returnSensorMessage.Count2 = (int)BitConverter.ToUInt16(rawData, 2);
-			returnSensorMessage.Count3 = (int)BitConverter.ToUInt16(rawData, 4);
-			returnSensorMessage.Count4 = (int)BitConverter.ToUInt16(rawData, 6);
+			returnSensorMessage.Count1 = BitConverter.ToUInt16(rawData, 0);
+			returnSensorMessage.Count2 = BitConverter.ToUInt16(rawData, 2);
+			returnSensorMessage.Count3 = BitConverter.ToUInt16(rawData, 4);
+			returnSensorMessage.Count4 = BitConverter.ToUInt16(rawData, 6);
 
 
 			return returnSensorMessage;
@@ -68,8 +66,7 @@ namespace Belvador
         /// </summary>
         public static byte[] getCalibrationValue(long sensorID)
         {
-            var len = 8;
-            byte[] returnValue = new byte[len];
+            byte[] returnValue = new byte[8];
             returnValue[0] = MSAPI.CMD_APPCMD_REQUEST;
             Array.Copy(BitConverter.GetBytes(sensorID), 0, returnValue, 1, 4);
             returnValue[5] = 3;

@@ -65,12 +65,12 @@ namespace Belvador
             values["DefaultCalibration3"] = 32811200L;
             values["DefaultCalibration4"] = 222824800L;
 
-            values["DefaultEventDetectionType"] = Convert.ToInt32((0));
-            values["DefaultEventDetectionPeriod"] = Convert.ToInt32((50));
-            values["DefaultEventDetectionCount"] = Convert.ToInt32((30));
+            values["DefaultEventDetectionType"] = 0;
+            values["DefaultEventDetectionPeriod"] = 50;
+            values["DefaultEventDetectionCount"] = 30;
 
-            values["DefaultRearmTime"] = Convert.ToInt32(1);
-            values["DefaultBiStable"] = Convert.ToInt32(1);
+            values["DefaultRearmTime"] = 1;
+            values["DefaultBiStable"] = 1;
 
             // The platform match ignores case and overrides the event detection count on any
             // generation name containing GEN2; a null platform throws here.
@@ -117,9 +117,9 @@ namespace Belvador
                         awareStateHeartBeat = heartBeat;
                 }
                 else if (heartBeat < sens.ActiveStateInterval)
-                    sens.ActiveStateInterval = (Double)(heartBeat ?? _ApplicationBase.DefaultReportInterval);
+                    sens.ActiveStateInterval = heartBeat ?? _ApplicationBase.DefaultReportInterval;
 
-                sens.ReportInterval = (Double)(heartBeat ?? _ApplicationBase.DefaultReportInterval);
+                sens.ReportInterval = heartBeat ?? _ApplicationBase.DefaultReportInterval;
 
                 isGeneralConfigDirty = true;
             }
@@ -142,7 +142,7 @@ namespace Belvador
                 else if (sens.ReportInterval < awareStateHeartBeat)
                     awareStateHeartBeat = sens.ReportInterval;
 
-                sens.ActiveStateInterval = (Double)(awareStateHeartBeat ?? _ApplicationBase.DefaultActiveStateInterval);
+                sens.ActiveStateInterval = awareStateHeartBeat ?? _ApplicationBase.DefaultActiveStateInterval;
 
                 isGeneralConfigDirty = true;
             }
@@ -155,7 +155,7 @@ namespace Belvador
                 if (assessmentsPerHeartBeat > 250)
                     assessmentsPerHeartBeat = 250;
 
-                sens.MeasurementsPerTransmission = (Int32)(assessmentsPerHeartBeat ?? Convert.ToInt32(values["DefaultMeasurementsPerTransmission"]));
+                sens.MeasurementsPerTransmission = assessmentsPerHeartBeat ?? Convert.ToInt32(values["DefaultMeasurementsPerTransmission"]);
 
                 isProfileConfigDirty = true;
             }

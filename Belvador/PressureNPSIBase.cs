@@ -2,15 +2,12 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 using BaseApplication;
 
 
 namespace Belvador
 {
 	#region PressureNPSIBase
-	[StructLayout(LayoutKind.Sequential, Pack = 1, Size = 0)]
-
 	public class PressureNPSIBase : _ApplicationBase
 	{
 		public static new long BelvadorApplicationID { get { return 83L; } }
@@ -93,8 +90,7 @@ namespace Belvador
             byte[] returnValue = null;
             if (sensorVersion < new Version("25.46.42.8"))
             {
-                var len = 8;
-                returnValue = new byte[len];
+                returnValue = new byte[8];
                 returnValue[0] = MSAPI.CMD_APPCMD_REQUEST;
                 Array.Copy(BitConverter.GetBytes(sensorID), 0, returnValue, 1, 4);
                 returnValue[5] = (byte)(actualValue == 0 ? 3 : 4);
@@ -102,8 +98,7 @@ namespace Belvador
             }
             else
             {
-                var len = 11;
-                returnValue = new byte[len];
+                returnValue = new byte[11];
                 returnValue[0] = MSAPI.CMD_APPCMD_REQUEST;
                 Array.Copy(BitConverter.GetBytes(sensorID), 0, returnValue, 1, 4);
                 returnValue[5] = (byte)(actualValue == 0 ? 5 : 6);

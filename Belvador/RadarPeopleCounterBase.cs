@@ -56,8 +56,7 @@ namespace Belvador
         /// </summary>
         public static byte[] CalibrateFrame(long sensorID)
         {
-            int radiolength = 6;
-            byte[] data = new byte[radiolength];
+            byte[] data = new byte[6];
 
             data[0] = MSAPI.CMD_APPCMD_REQUEST;
             Array.Copy(BitConverter.GetBytes(sensorID), 0, data, 1, 4);

@@ -251,8 +251,7 @@ namespace Belvador
 			{
 				// The offset is scaled but not clamped, so any value that fits in a long is
 				// accepted.
-				var g = Convert.ToInt64((double?)offset * ResistiveBridgeMeterBase.ConversionFactor);
-				sens.Calibration4 = g;
+				sens.Calibration4 = Convert.ToInt64(offset * ResistiveBridgeMeterBase.ConversionFactor);
 				profile2Config = true;
 			}
 			if (failedTransmissionsBeforeLinkMode != null)

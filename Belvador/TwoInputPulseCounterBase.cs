@@ -36,8 +36,7 @@ namespace Belvador
         /// </summary>
         public static byte[] CalibrateFrame(Int64 sensorID, Byte acc)
         {
-            int len = 6;
-            byte[] frame = new byte[len];
+            byte[] frame = new byte[6];
 
             frame[0] = MSAPI.CMD_APPCMD_REQUEST;
             // Only 4 of the 8 bytes of the Int64 are copied, so IDs above 32 bits lose their high
@@ -71,7 +70,7 @@ namespace Belvador
         {
             Dictionary<string, object> dict = _ApplicationBase.GetDefaults(version, platform);
 
-            dict["DefaultMeasurementsPerTransmission"] = Convert.ToInt32(1);
+            dict["DefaultMeasurementsPerTransmission"] = 1;
             dict["DefaultHysteresis"] = 0;
             dict["DefaultMinimumThreshold"] = 0;
             dict["DefaultMaximumThreshold"] = 0;
