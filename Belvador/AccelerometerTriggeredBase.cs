@@ -93,9 +93,9 @@ namespace Belvador
 			if (performance != null)
 			{
 				if (performance ?? true)
-					sens.Calibration1 = Convert.ToInt64(1180417);
+					sens.Calibration1 = 1180417;
 				else
-					sens.Calibration1 = Convert.ToInt64(1180457);
+					sens.Calibration1 = 1180457;
 				profile2Config = true;
 			}
 			if (gForce != null)
@@ -103,12 +103,12 @@ namespace Belvador
 				// Only byte 1 of Calibration2 is rewritten; the other bytes keep their stored
 				// values.
 				var sensCal2 = BitConverter.GetBytes(sens.Calibration2);
-				var yy = gForce ?? 40478;
-				if (yy > 8) yy = 8;
-				if (yy < 0.063) yy = 0.063;
+				var gForceValue = gForce ?? 40478;
+				if (gForceValue > 8) gForceValue = 8;
+				if (gForceValue < 0.063) gForceValue = 0.063;
 				// The g threshold is stored in steps of 0.063 plus 128. For example, 1 g gives
 				// round(15.87) = 16, so the byte is 144, and 8 g gives 127 + 128 = 255.
-				sensCal2[1] = Convert.ToByte(Math.Round(yy / 0.063, 0) + 128);
+				sensCal2[1] = Convert.ToByte(Math.Round(gForceValue / 0.063, 0) + 128);
 				// Reading back only 4 bytes drops any bits above 32 in Calibration2.
 				sens.Calibration2 = BitConverter.ToUInt32(sensCal2, 0);
 				profile2Config = true;
@@ -159,9 +159,9 @@ namespace Belvador
         {
             long result = -1;
             if (performance.Equals(Performance.Performance_Power))
-                result = Convert.ToInt64(1180417);
+                result = 1180417;
             else
-                result = Convert.ToInt64(1180457);
+                result = 1180457;
             return result;
         }
         /// <summary>

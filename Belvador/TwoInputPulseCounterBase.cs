@@ -370,8 +370,8 @@ namespace Belvador
         }
         public static void SetAccumulate_channel2(BaseApplication.ISensor sensor, int value)
         {
-            long cal1 = Convert.ToUInt32(sensor.Calibration3) & 0xFFFFFF00;
-            sensor.Calibration3 = (uint)(cal1 | (value & 0xFF));
+            long cal3 = Convert.ToUInt32(sensor.Calibration3) & 0xFFFFFF00;
+            sensor.Calibration3 = (uint)(cal3 | (value & 0xFF));
         }
 
         public static int GetAccumulate_channel2(BaseApplication.ISensor sensor)
@@ -380,8 +380,8 @@ namespace Belvador
         }
         public static void SetTriggerType_channel2(BaseApplication.ISensor sensor, int value)
         {
-            long cal1 = Convert.ToUInt32(sensor.Calibration3) & 0xFFFF00FF;
-            sensor.Calibration3 = (uint)(cal1 | ((value & 0xFF) << 8));
+            long cal3 = Convert.ToUInt32(sensor.Calibration3) & 0xFFFF00FF;
+            sensor.Calibration3 = (uint)(cal3 | ((value & 0xFF) << 8));
         }
 
         public static int GetTriggerType_channel2(BaseApplication.ISensor sensor)
@@ -390,8 +390,8 @@ namespace Belvador
         }
         public static void SetFilterFrequency_channel2(BaseApplication.ISensor sensor, int value)
         {
-            long cal1 = Convert.ToUInt32(sensor.Calibration3 & 0x0000FFFF);
-            sensor.Calibration3 = (uint)(cal1 | (value << 16));
+            long cal3 = Convert.ToUInt32(sensor.Calibration3 & 0x0000FFFF);
+            sensor.Calibration3 = (uint)(cal3 | (value << 16));
         }
 
         public static int GetFilterFrequency_channel2(BaseApplication.ISensor sensor)
@@ -402,8 +402,8 @@ namespace Belvador
         public static void SetReArmTime_channel2(BaseApplication.ISensor sensor, int value)
         {
 
-            long cal2 = (uint)sensor.Calibration4 & 0xFFFF0000;
-            sensor.Calibration4 = (uint)(cal2 | value);
+            long cal4 = (uint)sensor.Calibration4 & 0xFFFF0000;
+            sensor.Calibration4 = (uint)(cal4 | value);
         }
 
         public static int GetReArmTime_channel2(BaseApplication.ISensor sensor)
@@ -414,8 +414,8 @@ namespace Belvador
         public static void SetOverflowControl_channel2(BaseApplication.ISensor sensor, int value)
         {
 
-            long cal2 = Convert.ToUInt32(sensor.Calibration4) & 0xFF00FFFF;
-            sensor.Calibration4 = (uint)(cal2 | ((value & 0xFF) << 16));
+            long cal4 = Convert.ToUInt32(sensor.Calibration4) & 0xFF00FFFF;
+            sensor.Calibration4 = (uint)(cal4 | ((value & 0xFF) << 16));
         }
 
         public static int GetOverflowControl_channel2(BaseApplication.ISensor sensor)
