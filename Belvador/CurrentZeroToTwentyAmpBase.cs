@@ -101,7 +101,8 @@ namespace Belvador
         /// <returns>Byte[] frame for calibrate command</returns>
         public static byte[] CalibrateFrame(Int64 sensorID, int acc, int oldVal, int newVal)
         {
-            // Uses the hub QueueID 255 with no cable, so the frame is always the application command form.
+            // Uses the hub QueueID 255 with no cable, so the frame is always the application
+            // command form.
             return CalibrateFrame(sensorID, acc, oldVal, newVal, 255, null);
         }
 
